@@ -1,0 +1,100 @@
+using UnityEngine;
+using System.Collections;
+
+public class LineHUDManager : MonoBehaviour
+{
+	public Font font;
+	public Color fontColor;
+	private GUIStyle textStyle;
+	private float[]lineOffsets = new float[5];
+	private float[]lineOpacities = new float[5];
+	private string[]scoreLines = new string[5];
+
+	// Singleton-ness
+	private static LineHUDManager s_Instance = null;
+	public static LineHUDManager instance
+	{
+		get {
+			if (s_Instance == null)
+			{
+				s_Instance = FindObjectOfType(typeof(LineHUDManager)) as LineHUDManager;
+				if (s_Instance == null)
+				{
+					Debug.Log("Error: There needs to be exactly one LineHUDManager in the scene.");
+				}
+			}
+			return s_Instance;
+		}
+	}
+	void OnDisable()
+	{
+		s_Instance = null;
+	}
+	void OnEnable()
+	{
+		s_Instance = this;
+	}
+	// end singleton-ness
+
+	// Use this for initialization
+	void Start()
+	{
+		textStyle = new GUIStyle();
+		textStyle.font = font;
+		textStyle.normal.textColor = fontColor;
+		textStyle.alignment = TextAnchor.UpperRight;
+	}
+
+	public void ShowLine(int index, string line)
+	{
+		scoreLines[index] = line;
+
+		StopCoroutine("ScoreHelper");
+		StartCoroutine("ScoreHelper");
+	}
+
+	IEnumerator ScoreHelper()
+	{
+		for (int i = 0; i < 5; i++)
+		{
+			StartCoroutine(LineHelper(i, 0, 1, -100, 0));
+			yield return new WaitForSeconds(0.1f);
+		}
+		yield return new WaitForSeconds(5.0f);
+		for (int i = 0; i < 5; i++)
+		{
+			StartCoroutine(LineHelper(i, 1, 0, 0, -100));
+			yield return new WaitForSeconds(0.1f);
+		}
+	}
+	IEnumerator LineHelper(int i, float start, float end, float start2, float end2)
+	{
+		float timer = 0;
+		float length = 1.0f;
+		while (timer < length)
+		{
+			lineOpacities[i] = Mathfx.Berp(start, end, timer / length);
+			lineOffsets[i] = Mathfx.Berp(start2, end2, timer / length);
+			timer += Time.fixedDeltaTime;
+			yield return null;
+		}
+		lineOpacities[i] = end;
+		lineOffsets[i] = end2;
+	}
+
+	void OnGUI()
+	{
+		float scaleObject = Screen.height / 320f;
+		GUI.matrix = Matrix4x4x.ScaleAtOrigin(Vector3.zero, Vector3.one * scaleObject);
+
+		if (lineOpacities[0] > 0.001f || lineOpacities[4] > 0.001f)
+		{
+			GUI.color = new Color(1, 1, 1, lineOpacities[0]);
+			GUI.matrix = Matrix4x4x.ScaleAtOrigin(Vector3.zero, Vector3.one * scaleObject) * Matrix4x4x.Translate(Vector3.right * lineOffsets[0]);
+			GUI.Label(new Rect(-36, 240, 480, 32), scoreLines[0], textStyle);
+			GUI.color = Color.white;
+		}
+
+		GUI.matrix = Matrix4x4x.ScaleAtOrigin(Vector3.zero, Vector3.one * scaleObject);
+	}
+}

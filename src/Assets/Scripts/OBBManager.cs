@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class OBBManager : SingletonScript<OBBManager>
+{
+    // Use this for initialization
+    void Start()
+    {
+    }
+}

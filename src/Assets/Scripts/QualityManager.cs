@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class QualityManager : MonoBehaviour {
+	void Awake() {
+		Debug.Log("Using quality level: " + QualitySettings.GetQualityLevel());
+	}
+}

@@ -1,0 +1,9 @@
+public enum ButtonType {
+	NewGame,
+	Customize,
+	LocalScores,
+	Singleplayer,
+	PoliceOutrun,
+	Multiplayer,
+	Quit
+}

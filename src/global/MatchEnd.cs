@@ -1,0 +1,5 @@
+public enum MatchEnd {
+	Crash,
+	HighScore,
+	PlayerLeft
+}

@@ -1,0 +1,46 @@
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+
+public class RearLights : MonoBehaviour
+{
+	private List<Vector3> rearLightStartScale;
+
+	private void Awake()
+	{
+		rearLightStartScale = new List<Vector3>();
+		foreach (Transform light in transform)
+		{
+			rearLightStartScale.Add(light.transform.localScale);
+		}
+	}
+	
+	private IEnumerator Start()
+	{
+		yield return null;
+		if (GameManager.i.GameType != GameType.ArcadeMultiplayer)
+		{
+			Destroy(gameObject);
+		}
+	}
+	
+	public void DoubleSize()
+	{
+		int ratioPos = 0;
+		foreach (Transform light in transform)
+		{
+			light.localScale = 2f * rearLightStartScale[ratioPos];
+			ratioPos++;
+		}
+	}
+	
+	public void OriginalSize()
+	{
+		int ratioPos = 0;
+		foreach (Transform light in transform)
+		{
+			light.localScale = rearLightStartScale[ratioPos];
+			ratioPos++;
+		}
+	}
+}

@@ -1,0 +1,141 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+public class RoadBlock : MonoBehaviour
+{
+	public Transform policeCarsTransform;
+	private bool alive;
+	private bool reserved;
+	private Motorcycle player;
+	private List<Scorable> scorableList;
+	private List<PoliceCar> policeCarList;
+	
+	public void Setup()
+	{
+		scorableList = new List<Scorable>();
+		policeCarList = new List<PoliceCar>();
+		Scorable[] scorables = gameObject.GetComponentsInChildren<Scorable>(true);
+		for (int i = 0; i < scorables.Length; i++)
+		{
+			scorableList.Add(scorables[i]);
+		}
+		foreach (Transform police in policeCarsTransform)
+		{
+			PoliceCar policeCar = Object.Instantiate(HighwayManager.i.policePrefab, police.transform.position, police.transform.rotation) as PoliceCar;
+			policeCar.transform.parent = transform;
+			policeCar.transform.localScale = police.transform.localScale;
+			if ((bool)policeCar.frontLights)
+			{
+				Object.Destroy(policeCar.frontLights);
+			}
+			Object.Destroy(policeCar.GetComponent<Scorable>());
+			policeCarList.Add(policeCar);
+		}
+		SetVisibility(transform, false);
+		for (int i = 0; i < scorableList.Count; i++)
+		{
+			scorableList[i].Reset();
+		}
+		enabled = false;
+	}
+	
+	private void Start()
+	{
+		player = GameManager.i.Player;
+	}
+
+	public void Show(Vector3 pos)
+	{
+		SetVisibility(transform, true);
+		transform.position = pos;
+		enabled = true;
+		alive = true;
+		for (int i = 0; i < policeCarList.Count; i++)
+		{
+			policeCarList[i].PlaySirens();
+		}
+	}
+
+	public bool IsAlive()
+	{
+		return alive;
+	}
+	
+	private void SetVisibility(Transform trans, bool enabled)
+	{
+		if (trans.renderer)
+		{
+			trans.renderer.enabled = enabled;
+		}
+		if (trans.rigidbody)
+		{
+			trans.rigidbody.detectCollisions = enabled;
+			trans.rigidbody.isKinematic = !enabled;
+		}
+		if ((bool)trans.audio)
+		{
+			if (enabled)
+			{
+				trans.audio.Play();
+			}
+			else
+			{
+				trans.audio.Stop();
+			}
+		}
+		foreach (Transform child in trans)
+		{
+			SetVisibility(child, enabled);
+		}
+	}
+	
+	private void Update()
+	{
+		if (!alive)
+		{
+			return;
+		}
+		if (player == null)
+		{
+			Die();
+			return;
+		}
+		float playerPosZ = player.transform.position.z;
+		if (GameManager.i.GameState == GameState.Crashing && player.RiderRagdoll != null)
+		{
+			playerPosZ = player.RiderRagdoll.body.transform.position.z;
+		}
+		if (playerPosZ - transform.position.z > 200f)
+		{
+			Die();
+		}
+	}
+
+	private void Die()
+	{
+		alive = false;
+		reserved = false;
+		SetVisibility(transform, false);
+		for (int i = 0; i < scorableList.Count; i++)
+		{
+			scorableList[i].Reset();
+		}
+		StopAllCoroutines();
+		enabled = false;
+	}
+	
+	public bool IsReserved()
+	{
+		return reserved;
+	}
+	
+	public void Reserve()
+	{
+		reserved = true;
+	}
+	
+	private void OnDestroy()
+	{
+		Object.Destroy(gameObject);
+	}
+}
