@@ -242,7 +242,7 @@ public class TitleManager : SingletonScript<TitleManager>
 		StopCoroutine("HideGameTypesHelper");
 		StopCoroutine("ShowGameTypesHelper");
 
-		if (buttonType == ButtonType.Play) {
+		if (buttonType == ButtonType.NewGame) {
 			StartCoroutine("ShowGameTypesHelper");
 		} else if (buttonType == ButtonType.Customize) {
 			ShowStore();

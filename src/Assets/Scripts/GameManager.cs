@@ -160,6 +160,7 @@ public class GameManager : SingletonScript<GameManager>
 	    
 		totalMedicalCosts = 0;
 		earnedGasCaps = 0;
+		medicalScoresCounted = false;
 		Debugx.DevelopmentLog("ng1");
 		paused = false;
 		SingletonScript<FadeManager>.i.Set(1f);
@@ -297,6 +298,7 @@ public class GameManager : SingletonScript<GameManager>
 				else
 					break;
 			}
+			SingletonScript<MultiplayerManager>.i.BeginMatch();
 		}
 		
         SingletonScript<HighwayManager>.i.NewGameHelper();
@@ -517,7 +519,7 @@ public class GameManager : SingletonScript<GameManager>
     }
 
     private float secondsSinceLastSlowMo = 0f;
-    public void Score(Motorcycle scoringMotorcycle, float carDistance)
+    public void Score(Motorcycle scoringMotorcycle, float carDistance = 0f)
     {
         if(!gameActive || !scoringMotorcycle.IsAlive())
             return;
@@ -754,8 +756,12 @@ public class GameManager : SingletonScript<GameManager>
         EndGame();
     }
     
-    private void GetMedicalScores()
+    private bool medicalScoresCounted = false;
+    public void GetMedicalScores()
     {
+        if(medicalScoresCounted)
+            return;
+        medicalScoresCounted = true;
         if(!MultiplayerGame)
         {
             // Get a screenshot
@@ -778,7 +784,6 @@ public class GameManager : SingletonScript<GameManager>
 					SingletonScript<LeaderboardManager>.i.ReportScore(player.Score, SingletonScript<CharacterManager>.i.ProfileBitMask(), "CLOSE_CALLS");
 				else if(gameType == GameType.Fugitive)
 					SingletonScript<LeaderboardManager>.i.ReportScore(player.Score, SingletonScript<CharacterManager>.i.ProfileBitMask(), "CLOSE_CALLS_FUGITIVE");
-				SingletonScript<LeaderboardManager>.i.ReportScore(totalMedicalCosts, "TOTAL_MEDICAL_COSTS");
 			}
 
 			// Report them locally
@@ -797,6 +802,7 @@ public class GameManager : SingletonScript<GameManager>
 				
 	            totalMedicalCosts = PlayerPrefs.GetInt("totalmedicalcosts") + medicalBill;
 	            PlayerPrefs.SetInt("totalmedicalcosts", totalMedicalCosts);
+				SingletonScript<LeaderboardManager>.i.ReportScore(totalMedicalCosts, "TOTAL_MEDICAL_COSTS");
 	            SingletonScript<ScreenshotButton>.i.UpdateNote();
 	        }
 

@@ -141,7 +141,7 @@ public class HighwayManager : SingletonScript<HighwayManager>
 			if (GameManager.i.MultiplayerGame && MultiplayerManager.i.isServer)
 			{
 				ByteStream bs = new ByteStream();
-				bs.Serialize((int)MultiplayerGamePacket.PreSpawn);
+				bs.Serialize((int)PacketType.PRE_SPAWN_OBJECTS);
 
 				foreach (int i in carIndexList)
 				{
@@ -564,7 +564,7 @@ public class HighwayManager : SingletonScript<HighwayManager>
 		if (!remote)
 		{
 			ByteStream bs = new ByteStream();
-			bs.Serialize((int)MultiplayerGamePacket.VehicleSpawn);
+			bs.Serialize((int)PacketType.SPAWN_OBJECT);
 
 			bs.Serialize(type);
 			bs.Serialize(index);

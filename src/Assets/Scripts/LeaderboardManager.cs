@@ -19,6 +19,9 @@ public class LeaderboardManager : SingletonScript<LeaderboardManager>
 
 	public void ReportScore(long score, long context, string leaderboardName)
 	{
+		Leaderboard leaderboard = GetLeaderboard(leaderboardName);
+		if (leaderboard != null && GameCenterBinding.isGameCenterAvailable())
+			GameCenterBinding.reportScore(score, leaderboard.macName);
 	}
 
 	public Leaderboard GetLeaderboard(string name)
@@ -35,5 +38,8 @@ public class LeaderboardManager : SingletonScript<LeaderboardManager>
 
 	public void ShowLeaderboard(string name)
 	{
+		Leaderboard leaderboard = GetLeaderboard(name);
+		if (leaderboard != null && GameCenterBinding.isGameCenterAvailable())
+			GameCenterBinding.showLeaderboard(leaderboard.macName);
 	}
 }

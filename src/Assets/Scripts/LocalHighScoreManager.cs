@@ -149,6 +149,7 @@ public class LocalHighScoreManager : SingletonScript<LocalHighScoreManager>
                 leaderboard[i].name = name;
 
                 localScoresDict[leaderboardName] = leaderboard;
+                SaveScores();
 
                 defaultName = name;
                 PlayerPrefs.SetString("DefaultName", defaultName);

@@ -68,6 +68,7 @@ public class ClockUI : SingletonScript<ClockUI> {
 		}
 		
 		if (SingletonScript<GameManager>.i.GameActive) {
+			SingletonScript<GameManager>.i.GetMedicalScores();
 			SingletonScript<GameManager>.i.EndGame();
 		}
 		Destroy(gameObject);

@@ -19,7 +19,7 @@ public class FadeManager : SingletonScript<FadeManager>
     }
 
     // So you can know when then coroutine finishes?  Right.
-    public Coroutine FadeFromBlack(float length)
+    public Coroutine FadeFromBlack(float length = 1f)
     {
         StopAllCoroutines();
         return StartCoroutine(FadeFromBlackHelper(length));
@@ -39,7 +39,7 @@ public class FadeManager : SingletonScript<FadeManager>
         blackOverlay = 0;
     }
 
-    public Coroutine FadeToBlack(float length)
+    public Coroutine FadeToBlack(float length = 1f)
     {
         StopAllCoroutines();
         return StartCoroutine(FadeToBlackHelper(length));

@@ -289,7 +289,7 @@ public class Motorcycle : MonoBehaviour {
 	void FixedUpdate() {
 		if(!alive) { return; }
 		
-		if(SingletonScript<GameManager>.i.GameType == GameType.Normal || SingletonScript<GameManager>.i.GameType == GameType.Fugitive) {
+		if(SingletonScript<GameManager>.i.GameType == GameType.Arcade || SingletonScript<GameManager>.i.GameType == GameType.Fugitive) {
 			if(isBoosting && SingletonScript<BoostManager>.i.IsBoostAvailable()) {
 				speed = Mathf.SmoothStep(speed, MaxSpeed * 1.2f, 0.035f);
 				SingletonScript<BoostManager>.i.UseBoost();
@@ -495,7 +495,7 @@ public class Motorcycle : MonoBehaviour {
 		}
 	}
 	
-	public void Crash(int collisionLayer) {
+	public void Crash(int collisionLayer = 0) {
 		alive = false;
 		
 		rigidbody.constraints = RigidbodyConstraints.None;
@@ -546,7 +546,7 @@ public class Motorcycle : MonoBehaviour {
 			}
 			
 			var stream = new ByteStream();
-			stream.Serialize(PeerMessage.EventUnexpected);
+			stream.Serialize((int)PacketType.CRASH);
 			stream.Serialize(crashMessage);
 			GameCenterMultiplayerBinding.sendRawMessageToAllPeers("MultiplayerManager", "ReceivePacket", stream.Bytes, true);
 		}

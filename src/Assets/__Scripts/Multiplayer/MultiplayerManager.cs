@@ -88,6 +88,7 @@ public class MultiplayerManager : SingletonScript<MultiplayerManager> {
 	}
 	
 	void Awake () {
+		DontDestroyOnLoad(this);
 		connected = false;
 		if (Application.isEditor) {
 			Character c = CharacterManager.i.characters[UnityEngine.Random.Range(0,CharacterManager.i.characters.Length)];
@@ -115,6 +116,7 @@ public class MultiplayerManager : SingletonScript<MultiplayerManager> {
 			opponentReady = false;
 			connected = true;
 			matchActive = false;
+			NetworkTime.Reset();
 		}
 	}
 	
@@ -497,7 +499,7 @@ public class MultiplayerManager : SingletonScript<MultiplayerManager> {
 		packet.Deserialize(ref startSpeed);
 		packet.Deserialize(ref endSpeed);
 		packet.Deserialize(ref endDistance);
-		HighwayManager.i.SpawnObjectAtTime(type,index,lateralDirection,localTime,startSpeed,endSpeed,endDistance);
+		HighwayManager.i.SpawnObjectAtTime(type,index,lateralDirection,localTime,startSpeed,endSpeed,endDistance,true);
 	}
 
 	public void Score (ByteStream packet) {

@@ -101,9 +101,9 @@ public class NetworkTime : SingletonScript<NetworkTime> {
 		usedClockDelta = Mathf.RoundToInt(newClockDeltaF*1000);
 		//done, set up
 		clockSyncIsComplete=true;
-		ByteStream packet = new ByteStream();
-		packet.Serialize((int)PacketType.CLOCK_SYNC);
-		GameCenterMultiplayerBinding.sendRawMessageToAllPeers("MultiplayerManager","ReceivePacket",packet.Bytes,true);
+		ByteStream syncPacket = new ByteStream();
+		syncPacket.Serialize((int)PacketType.CLOCK_SYNC);
+		GameCenterMultiplayerBinding.sendRawMessageToAllPeers("MultiplayerManager","ReceivePacket",syncPacket.Bytes,true);
 	}
 	
 	public void clockSyncComplete() {
