@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public static class Screenx {
+	public static void SetVisibility(Transform root, bool visible) {
+		Utilityx.SetVisibility(root, visible);
+	}
+}

@@ -1,0 +1,5 @@
+public enum Vector3InterpolationFunction {
+	Lerp,
+	Hermite,
+	Berp
+}
