@@ -13,7 +13,10 @@ public static class Program
 		Host.DataPath = Environment.GetEnvironmentVariable("GAME_DATA") ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".motorcycle-game");
 		Scenes.Register();
 		Commands.RealTime = true;
-		Host.LoadScene(args.Length > 0 ? args[0] : "Warning");
+		string first = args.Length > 0 ? args[0] : "Warning";
+		if (first != "Warning" && first != "WhatsNew")
+			Host.Build(BootScenes.Lasting);	// what the boot scenes would have left
+		Host.LoadScene(first);
 
 		var lines = new BlockingCollection<string>();
 		var reader = new Thread(() => {

@@ -115,7 +115,7 @@ public static class Riders
 		return Host.Prefab(m);
 	}
 
-	// Bone: name, cost of a break, place under its parent, size of its box.
+	// A bone: its name in the biped, its parent, the name the bill gives it, what a break costs, where it lies (biped space) and its box.
 	struct Bone
 	{
 		public string name, parent, boneName;
@@ -132,60 +132,62 @@ public static class Riders
 		}
 	}
 
+	// The rider lying on his back, head to the front (-Z), 0.3 thick.
 	static readonly Bone[] bones = {
-		new Bone("Spine", "Pelvis", "Spine", 42000, new Vector3(0, 0.5f, 0), new Vector3(0.4f, 0.5f, 0.25f)),
-		new Bone("Head", "Spine", "Skull", 65000, new Vector3(0, 0.55f, 0), new Vector3(0.3f, 0.3f, 0.3f)),
-		new Bone("L UpperArm", "Spine", "Left Humerus", 12000, new Vector3(-0.35f, 0.3f, 0), new Vector3(0.3f, 0.12f, 0.12f)),
-		new Bone("L Forearm", "L UpperArm", "Left Radius", 8000, new Vector3(-0.3f, 0, 0), new Vector3(0.3f, 0.1f, 0.1f)),
-		new Bone("R UpperArm", "Spine", "Right Humerus", 12000, new Vector3(0.35f, 0.3f, 0), new Vector3(0.3f, 0.12f, 0.12f)),
-		new Bone("R Forearm", "R UpperArm", "Right Radius", 8000, new Vector3(0.3f, 0, 0), new Vector3(0.3f, 0.1f, 0.1f)),
-		new Bone("L Thigh", "Pelvis", "Left Femur", 28000, new Vector3(-0.15f, -0.3f, 0), new Vector3(0.15f, 0.45f, 0.15f)),
-		new Bone("L Calf", "L Thigh", "Left Tibia", 16000, new Vector3(0, -0.45f, 0), new Vector3(0.12f, 0.45f, 0.12f)),
-		new Bone("R Thigh", "Pelvis", "Right Femur", 28000, new Vector3(0.15f, -0.3f, 0), new Vector3(0.15f, 0.45f, 0.15f)),
-		new Bone("R Calf", "R Thigh", "Right Tibia", 16000, new Vector3(0, -0.45f, 0), new Vector3(0.12f, 0.45f, 0.12f)),
+		new Bone("Pelvis", null, "Pelvis", 35000, new Vector3(0, 0.15f, 0), new Vector3(0.4f, 0.25f, 0.3f)),
+		new Bone("Spine", "Pelvis", "Spine", 42000, new Vector3(0, 0.15f, -0.5f), new Vector3(0.45f, 0.25f, 0.5f)),
+		new Bone("Head", "Spine", "Skull", 65000, new Vector3(0, 0.15f, -1.05f), new Vector3(0.3f, 0.25f, 0.3f)),
+		new Bone("L UpperArm", "Spine", "Left Humerus", 12000, new Vector3(-0.45f, 0.15f, -0.6f), new Vector3(0.3f, 0.25f, 0.12f)),
+		new Bone("L Forearm", "L UpperArm", "Left Radius", 8000, new Vector3(-0.8f, 0.15f, -0.6f), new Vector3(0.3f, 0.25f, 0.1f)),
+		new Bone("R UpperArm", "Spine", "Right Humerus", 12000, new Vector3(0.45f, 0.15f, -0.6f), new Vector3(0.3f, 0.25f, 0.12f)),
+		new Bone("R Forearm", "R UpperArm", "Right Radius", 8000, new Vector3(0.8f, 0.15f, -0.6f), new Vector3(0.3f, 0.25f, 0.1f)),
+		new Bone("L Thigh", "Pelvis", "Left Femur", 28000, new Vector3(-0.15f, 0.15f, 0.45f), new Vector3(0.15f, 0.25f, 0.45f)),
+		new Bone("L Calf", "L Thigh", "Left Tibia", 16000, new Vector3(-0.15f, 0.15f, 0.95f), new Vector3(0.12f, 0.25f, 0.45f)),
+		new Bone("R Thigh", "Pelvis", "Right Femur", 28000, new Vector3(0.15f, 0.15f, 0.45f), new Vector3(0.15f, 0.25f, 0.45f)),
+		new Bone("R Calf", "R Thigh", "Right Tibia", 16000, new Vector3(0.15f, 0.15f, 0.95f), new Vector3(0.12f, 0.25f, 0.45f)),
 	};
 
-	// All on layer 16. One rigidbody, the pelvis (the body): the bones are its children with their own boxes, so they move with it
-	// and each bone's RagdollJoint hears its own collisions.
+	// All on layer 16. Nothing here would ever stop a thrown body (no gravity, no friction), so the rider lies where he fell: the
+	// rigidbodies are kinematic. The root's is the body (Ragdoll gives it no speed, so GameManager soon sees it at rest); each bone's
+	// gets the bike's speed from Ragdoll, and so hits the road as hard as the rider did. Motorcycle turns the ragdoll by
+	// Euler(0, 90, 44.5) from the rider; the biped is turned back so the rider lies flat, 0.2 into the road.
 	static Ragdoll Ragdoll(int id)
 	{
 		GameObject root = new GameObject(id + " Ragdoll");
 		root.layer = 16;
 		Ragdoll ragdoll = root.AddComponent<Ragdoll>();
 		ragdoll.characterID = id;
+		ragdoll.body = root.AddComponent<Rigidbody>();
+		ragdoll.body.isKinematic = true;
+		root.AddComponent<RagdollBody>().parent = ragdoll;
+		ragdoll.randomTorqueRBs = new Rigidbody[0];
 		ragdoll.bodyRenderer = Child(root.transform, "Body", Vector3.zero).AddComponent<Renderer>();
-		GameObject biped = Child(root.transform, "Biped", new Vector3(0, 1f, 0));
+
+		GameObject biped = Child(root.transform, "Biped", Vector3.zero);
+		Quaternion heading = Quaternion.Euler(0, 180, 0);
+		biped.transform.localRotation = Quaternion.Inverse(Quaternion.Euler(0, 90, 44.5f) * heading) * heading;
 		ragdoll.bipedTransform = biped.transform;
 
-		GameObject pelvis = Child(biped.transform, "Pelvis", Vector3.zero);
-		ragdoll.body = pelvis.AddComponent<Rigidbody>();
-		ragdoll.body.mass = 50f;
-		ragdoll.randomTorqueRBs = new Rigidbody[0];
-		pelvis.AddComponent<RagdollBody>().parent = ragdoll;
-		Box(pelvis, Vector3.zero, new Vector3(0.4f, 0.25f, 0.25f));
-		Joint(pelvis, "Pelvis", 35000, false);
-
-		var made = new System.Collections.Generic.Dictionary<string, GameObject> { { "Pelvis", pelvis } };
+		var made = new System.Collections.Generic.Dictionary<string, Bone>();
+		var objects = new System.Collections.Generic.Dictionary<string, GameObject>();
 		foreach (Bone b in bones) {
-			GameObject go = Child(made[b.parent].transform, b.name, b.position);
+			Transform parent = b.parent == null ? biped.transform : objects[b.parent].transform;
+			GameObject go = Child(parent, b.name, b.parent == null ? b.position : b.position - made[b.parent].position);
+			go.AddComponent<Rigidbody>().isKinematic = true;
 			Box(go, Vector3.zero, b.size);
-			Joint(go, b.boneName, b.cost, true);
-			made[b.name] = go;
+			RagdollJoint joint = go.AddComponent<RagdollJoint>();
+			joint.boneName = b.boneName;
+			joint.brokenCost = b.cost;
+			joint.hasParent = b.parent != null;
+			made[b.name] = b;
+			objects[b.name] = go;
 		}
 
-		ragdoll.shadowTransform = Child(pelvis.transform, "Shadow", Vector3.zero).transform;
+		ragdoll.shadowTransform = Child(objects["Pelvis"].transform, "Shadow", Vector3.zero).transform;
 		ragdoll.shadowTransform.gameObject.AddComponent<Renderer>();
-		ParticleEmitter birds = Child(made["Head"].transform, "Birds", new Vector3(0, 0.4f, 0)).AddComponent<ParticleEmitter>();
+		ParticleEmitter birds = Child(objects["Head"].transform, "Birds", new Vector3(0, 0.4f, 0)).AddComponent<ParticleEmitter>();
 		birds.emit = false;
 		ragdoll.birdsEmitter = birds;
 		return Host.Prefab(ragdoll);
-	}
-
-	static void Joint(GameObject go, string boneName, int cost, bool hasParent)
-	{
-		RagdollJoint joint = go.AddComponent<RagdollJoint>();
-		joint.boneName = boneName;
-		joint.brokenCost = cost;
-		joint.hasParent = hasParent;
 	}
 }

@@ -35,7 +35,7 @@ public static class TitleScene
 		t.startTransform = Place("Start View", new Vector3(0, 8, -30), Quaternion.Euler(15, 0, 0));
 		t.mainTransform = Place("Main View", new Vector3(0, 2, -12), Quaternion.identity);
 		t.mainTransformAlt = Place("Main View Alt", new Vector3(0, 2, -12), Quaternion.identity);
-		t.customizeTransform = Place("Customize View", new Vector3(-3, 1.5f, -5), Quaternion.identity);
+		t.customizeTransform = Place("Customize View", new Vector3(-4, 2.5f, -9), Quaternion.identity);
 		// The bike's front is its -Z: turned around, it faces up the highway, away from the camera.
 		t.motorcycleTransform = Place("Motorcycle Spot", Vector3.zero, Quaternion.Euler(0, 180, 0));
 		t.whiteTexture = Assets.Texture("White");
@@ -123,13 +123,16 @@ public static class TitleScene
 		Button<UIButton>("Next Type", 7.5f, 4, go, root);
 		c.unlockNowButton = Button<UIButton>("Unlock", 0, -2, go, root);
 		c.unlockCostTransform = UI(root, "Unlock Cost", 0, -3).transform;
+		Text(c.unlockCostTransform, "Cost Label", -1.5f, 0).text = "Cost:";
 		c.unlockCostText = Text(c.unlockCostTransform, "Cost", 0, 0);
 		Button<UIButton>("Customize Bike", -4, -4.5f, go, root);
 		Button<UIButton>("Customize Biker", 4, -4.5f, go, root);
 
+		Text(root, "Gas Caps Label", 4, 3.5f).text = "Gas Caps:";
 		c.gasCapsText = Text(root, "Gas Caps", 6, 3.5f);
+		Text(root, "Boost Tanks Label", 4, 2.8f).text = "Boost Tanks:";
 		c.boostTanksText = Text(root, "Boost Tanks", 6, 2.8f);
-		c.boostsCountUITransform = UI(root, "Boost Tank Icon", 5, 2.8f).transform;
+		c.boostsCountUITransform = UI(root, "Boost Tank Icon", 7, 2.8f).transform;
 		c.boostsCountUITransform.gameObject.AddComponent<Renderer>();
 
 		c.noIconTexture = Assets.Texture("No Icon");

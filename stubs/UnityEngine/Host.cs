@@ -96,9 +96,9 @@ namespace UnityEngine {
 
 		public static void Reset() {
 			foreach (GameObject g in objects.ToArray())
-				if (!g.destroyed && g.transform.parentT == null)
+				if (!g.destroyed && !g.isAsset && g.transform.parentT == null)
 					DestroyNow(g);
-			objects.Clear();
+			objects.RemoveAll(g => !g.isAsset);
 			behaviours.Clear();
 			components.Clear();
 			routines.Clear();

@@ -24,6 +24,10 @@ public static class Start
 		Scenes.Register();
 		Commands.RealTime = false;
 		UnityEngine.Random.seed = seed;
+		CameraUtilities.panning = CameraUtilities.zooming = false;	// a new process starts without the last one's pan
+		UnityEngine.Screen.SetResolution(480, 320, false);
+		if (name != "Warning" && name != "WhatsNew")
+			Host.Build(BootScenes.Lasting);	// what the boot scenes would have left
 		Host.LoadScene(name);
 	}
 
