@@ -108,7 +108,7 @@ public static class Commands
 	{
 		point = Vector3.zero;
 		Camera cam = CameraFor(go);
-		if (cam == null)
+		if (cam == null || (cam.cullingMask & (1 << go.layer)) == 0)
 			return false;
 		Vector3 world = go.collider ? go.collider.bounds.center : go.transform.position;
 		point = cam.WorldToScreenPoint(world);

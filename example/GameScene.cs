@@ -102,10 +102,6 @@ public static class GameScene
 		game.highwayAmbientObj = Sound("Highway Ambient");
 		game.windAudioObj = Sound("Wind");
 		game.slowMoAudioObj = Sound("Slow Mo");
-		game.multiplayerEndText = Text(null, "MP End Text", 0, 3.5f, "");
-		game.multiplayerEndSubText = Text(null, "MP End Sub Text", 0, 2.5f, "");
-		Text(null, "MP Opponent Left", 0, 1, "Your opponent left").renderer.enabled = false;
-		Text(null, "MP Waiting", 0, 1, "Waiting for your opponent...").renderer.enabled = false;
 
 		GameObject vignette = UI(null, "Vignette", 0, 0, 2);
 		vignette.AddComponent<Renderer>();
@@ -158,24 +154,30 @@ public static class GameScene
 		end.scoreTextMesh = Text(root.transform, "Close Calls", -4, 4, "");
 		Text(root.transform, "Gas Caps Label", -5, 3, "Gas Caps Earned");
 		end.gasCapsText = Text(root.transform, "Gas Caps", -2, 3, "");
-		Button(root.transform, "Ride Again Button", 6, -3, "Ride Again", game);
-		Button(root.transform, "Menu Button", 6, -4.5f, "Menu", game);
+		Button(root.transform, "Ride Again Button", 6.5f, -3.3f, "Ride Again", game);
+		Button(root.transform, "Menu Button", 6.5f, -4.6f, "Menu", game);
+		// A two-player end shows only these and the two buttons (the screen hides them when a ride starts).
+		GameManager manager = game.GetComponent<GameManager>();
+		manager.multiplayerEndText = Text(root.transform, "MP End Text", 0, 3.5f, "");
+		manager.multiplayerEndSubText = Text(root.transform, "MP End Sub Text", 0, 2.5f, "");
+		Text(root.transform, "MP Opponent Left", 0, 1, "Your opponent left");
+		Text(root.transform, "MP Waiting", 0, 1, "Waiting for your opponent...");
 
 		GameObject photo = UI(root.transform, "Screenshot", -4, -1);
 		end.screenshotRenderer = photo.AddComponent<Renderer>();
 		end.screenshotRenderer.sharedMaterial = new Material();
-		photo.AddComponent<BoxCollider>().size = new Vector3(3, 2, .1f);
+		photo.AddComponent<BoxCollider>().size = new Vector3(1.6f, 1.1f, .1f);
 		photo.AddComponent<UIButton>();
 		photo.AddComponent<Jitter>();
 		ScreenshotButton shot = photo.AddComponent<ScreenshotButton>();
-		shot.noteTextMesh = Text(photo.transform, "Note", 0, -.8f, "");
+		shot.noteTextMesh = Text(photo.transform, "Note", 0, -.4f, "");
 		shot.shadowTransform = UI(photo.transform, "Shadow", .1f, -.1f, .1f).transform;
 		shot.enlargeTransform = UI(root.transform, "Photo Enlarged", 0, .3f, -2).transform;
 		shot.viewCrumb = Assets.Crumb("View Photo", .3f);
-		// In front of the enlarged photo.
+		// Beside the enlarged photo (UIButton hears a press over any button under it, not just the nearest).
 		Button(root.transform, "Save Photo Button", 0, -3.2f, "Save Photo", screenshots, -3);
 		Button(root.transform, "Tweet Photo Button", 3, -3.2f, "Tweet Photo", screenshots, -3);
-		Button(root.transform, "Escape Button", -4.5f, 3, "X", photo, -3).message = "ScreenshotPressed";
+		Button(root.transform, "Escape Button", -4.8f, 3.3f, "X", photo, -3).message = "ScreenshotPressed";
 
 		GameObject board = UI(root.transform, "Scoreboard", 3.5f, 0);
 		Scoreboard scoreboard = board.AddComponent<Scoreboard>();

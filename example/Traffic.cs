@@ -106,23 +106,25 @@ public static class Traffic
 		return Host.Prefab(root.AddComponent<Hazard>());
 	}
 
-	// HighwayManager shows a road block at the highway's middle at height 0: two police cars at the anchors across the lanes and
-	// a barrier (layer 15) between them; the shoulders stay open. Its parts have rigidbodies, so a hidden road block hits nothing.
+	// HighwayManager shows a road block at the highway's middle at height 0: two police cars at the anchors on the outer halves of
+	// the lanes and construction (layer 15) on both shoulders; a rider slips through the gap between the police cars. Its parts
+	// have rigidbodies, so a hidden road block hits nothing.
 	static RoadBlock RoadBlock()
 	{
 		GameObject root = new GameObject("Road Block");
 		RoadBlock block = root.AddComponent<RoadBlock>();
 		GameObject anchors = Child(root, "Police", Vector3.zero);
 		block.policeCarsTransform = anchors.transform;
-		Child(anchors, "Police 1", new Vector3(-4, RoadY, 0)).transform.localRotation = Quaternion.Euler(0, 25, 0);
-		Child(anchors, "Police 2", new Vector3(4, RoadY, 0)).transform.localRotation = Quaternion.Euler(0, -25, 0);
-
-		GameObject barrier = Child(root, "Barrier", new Vector3(0, RoadY, 0));
-		barrier.layer = ConstructionLayer;
-		barrier.AddComponent<Renderer>();
-		barrier.AddComponent<Rigidbody>().isKinematic = true;
-		Box(barrier, new Vector3(0, 0.6f, 0), new Vector3(4, 1.2f, 1));
-		barrier.AddComponent<Scorable>();
+		Child(anchors, "Police 1", new Vector3(-6, RoadY, 0)).transform.localRotation = Quaternion.Euler(0, 25, 0);
+		Child(anchors, "Police 2", new Vector3(6, RoadY, 0)).transform.localRotation = Quaternion.Euler(0, -25, 0);
+		foreach (float side in new float[] { -1, 1 }) {
+			GameObject barrier = Child(root, side < 0 ? "Left Barrier" : "Right Barrier", new Vector3(side * 11, RoadY, 0));
+			barrier.layer = ConstructionLayer;
+			barrier.AddComponent<Renderer>();
+			barrier.AddComponent<Rigidbody>().isKinematic = true;
+			Box(barrier, new Vector3(0, 0.6f, 0), new Vector3(4, 1.2f, 1));
+			barrier.AddComponent<Scorable>();
+		}
 		return Host.Prefab(block);
 	}
 

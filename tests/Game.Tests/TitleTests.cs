@@ -39,6 +39,11 @@ public class TitleTests : IDisposable
 		Commands.Wait(2);
 	}
 
+	static void Shows(string text)
+	{
+		Assert.True(Start.Shows(text), "doesn't show \"" + text + "\"\n" + string.Join("\n", Commands.Screen()));
+	}
+
 	static void Tap(string name)
 	{
 		Assert.True(Commands.Tap(name), name + " is not on screen\n" + string.Join("\n", Commands.Screen()));
@@ -88,11 +93,11 @@ public class TitleTests : IDisposable
 		Start.Restart("Title");
 		Start.UntilShows("Menu: Quit", 10);
 		OpenCustomize(0);
-		Assert.True(Start.Shows("Button: Rider Icon 1 \"checked\" [Rusty]"));
+		Shows("Button: Rider Icon 1 \"checked\" [Rusty]");
 		Assert.True(Start.Shows("Text: 1,234") && Start.Shows("Text: 7"));
 
 		Tap("Rider Icon 2");
-		Assert.True(Start.Shows("Button: Rider Icon 2 \"checked\" [Dixie]"));
+		Shows("Button: Rider Icon 2 \"checked\" [Dixie]");
 		Assert.Equal(1001, PlayerPrefs.GetInt("SelectedCharacterID"));
 		Assert.Equal("1001 Music", MusicManager.i.audio.clip.name);
 		Assert.True(MusicManager.i.audio.isPlaying);
@@ -108,16 +113,16 @@ public class TitleTests : IDisposable
 	{
 		Customize(600);
 		Tap("Rider Icon 2");
-		Assert.True(Start.Shows("Text: 500"));
+		Shows("Text: 500");
 		Tap("Unlock");
-		Assert.True(Start.Shows("Dialog: Get Character"));
+		Shows("Dialog: Get Character");
 		Tap("Button 1");
 		Commands.Step();
 		Assert.False(DialogManager.visible);
 		Assert.Equal(100, PlayerPrefs.GetInt("GasCaps"));
 		Assert.Equal("1001", PlayerPrefs.GetString("UnlockedCharacters"));
 		Assert.Equal(1001, PlayerPrefs.GetInt("SelectedCharacterID"));
-		Assert.True(Start.Shows("Button: Rider Icon 2 \"checked\""));
+		Shows("Button: Rider Icon 2 \"checked\"");
 		Assert.False(Start.Shows("Button: Unlock"));
 	}
 
@@ -126,14 +131,14 @@ public class TitleTests : IDisposable
 	{
 		Customize(600);
 		Tap("Next Type");
-		Assert.True(Start.Shows("Text: Legends"));
+		Shows("Text: Legends");
 		Tap("Rider Icon 1");
-		Assert.True(Start.Shows("Text: 20,000"));
+		Shows("Text: 20,000");
 		Tap("Unlock");
-		Assert.True(Start.Shows("Dialog: Not Enough Gas Caps"));
+		Shows("Dialog: Not Enough Gas Caps");
 		Tap("Button 1");
 		Commands.Step();
-		Assert.True(Start.Shows("Dialog: Buy Gas Caps"));
+		Shows("Dialog: Buy Gas Caps");
 		Assert.True(Start.Shows("\"1,000 Caps\"") && Start.Shows("\"10,000 Caps\"") && Start.Shows("\"100,000 Caps\"") && Start.Shows("\"No Thanks\""));
 		Assert.Equal(600, CharacterManager.i.GasCaps);
 	}
@@ -162,9 +167,9 @@ public class TitleTests : IDisposable
 		Customize(6000);
 		Tap("Next Type");
 		Tap("Next Type");
-		Assert.True(Start.Shows("Text: - Boost Tanks -"));
+		Shows("Text: - Boost Tanks -");
 		Tap("Boost Icon 1");
-		Assert.True(Start.Shows("Dialog: Get Boosts"));
+		Shows("Dialog: Get Boosts");
 		Tap("Button 1");
 		Assert.Equal(5500, PlayerPrefs.GetInt("GasCaps"));
 		Assert.Equal(13, PlayerPrefs.GetInt("Boosts"));
@@ -174,7 +179,7 @@ public class TitleTests : IDisposable
 		Assert.Equal(500, PlayerPrefs.GetInt("GasCaps"));
 		Assert.Equal(113, PlayerPrefs.GetInt("Boosts"));
 		Commands.Step();
-		Assert.True(Start.Shows("Text: 113"));
+		Shows("Text: 113");
 	}
 
 	[Fact]
@@ -184,7 +189,7 @@ public class TitleTests : IDisposable
 		Tap("Next Type");
 		Tap("Next Type");
 		Tap("Boost Icon 1");
-		Assert.True(Start.Shows("Dialog: Not Enough Gas Caps"));
+		Shows("Dialog: Not Enough Gas Caps");
 		Tap("Button 1");
 		Commands.Step();
 		Tap("Button 1");
@@ -195,7 +200,7 @@ public class TitleTests : IDisposable
 		IABAndroidManager.SimulatePaidPurchase("1k_gas_caps");
 		Commands.Step();
 		Assert.Equal(1100, PlayerPrefs.GetInt("GasCaps"));
-		Assert.True(Start.Shows("Text: 1,100"));
+		Shows("Text: 1,100");
 	}
 
 	[Fact]
@@ -205,7 +210,7 @@ public class TitleTests : IDisposable
 		PlayerPrefs.SetInt("GasCaps", 4321);
 		Start.Restart("Title");
 		Start.UntilShows("Button: Mute Button", 10);
-		Assert.True(Start.Shows("Button: Gas Caps \"4,321\""));
+		Shows("Button: Gas Caps \"4,321\"");
 		Assert.True(MusicManager.i.audio.isPlaying);
 
 		Tap("Twitter Button");
@@ -245,9 +250,9 @@ public class TitleTests : IDisposable
 		Assert.Equal(600, CharacterManager.i.GasCaps);
 
 		Tap("Previous Type");
-		Assert.True(Start.Shows("Text: - Boost Tanks -"));
+		Shows("Text: - Boost Tanks -");
 		Tap("Next Type");
-		Assert.True(Start.Shows("Text: Street"));
-		Assert.True(Start.Shows("Button: Rider Icon 1 \"checked\" [Rusty]"));
+		Shows("Text: Street");
+		Shows("Button: Rider Icon 1 \"checked\" [Rusty]");
 	}
 }

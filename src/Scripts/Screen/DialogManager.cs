@@ -34,6 +34,7 @@ public static class DialogManager
 		float halfAngle = uiCamera.fieldOfView * 0.5f * Mathf.Deg2Rad;
 		
 		GameObject dialogObject = new GameObject("Dialog");
+		dialogObject.layer = uiCamera.gameObject.layer; // on the UI camera's layer, as its other UI
 		dialogObject.transform.parent = uiCamera.transform;
 		dialogObject.transform.localPosition = Vector3.forward;
 		dialogObject.transform.localRotation = Quaternion.identity;
@@ -49,6 +50,7 @@ public static class DialogManager
 	static TextMesh CreateText(Dialog dialog, string name, string text, Vector3 position)
 	{
 		GameObject textObject = new GameObject(name);
+		textObject.layer = dialog.gameObject.layer;
 		textObject.transform.parent = dialog.transform;
 		textObject.transform.localPosition = position;
 		textObject.transform.localRotation = Quaternion.identity;
