@@ -103,7 +103,7 @@ public static class Assets
 
 	public static MusicManager AddMusicManager(GameObject go)
 	{
-		go.AddComponent<AudioSource>();
+		go.AddComponent<AudioSource>().loop = true;
 		MusicManager m = go.AddComponent<MusicManager>();
 		m.titleClip = titleMusic;
 		m.tracks = new CharacterTrack[Characters.Length];
@@ -144,6 +144,21 @@ public static class Assets
 			m.leaderboards[i].name = names[i];
 			m.leaderboards[i].macName = "motorcycle." + names[i].ToLower();
 		}
+		return m;
+	}
+
+	// The sounds of a falling rider and the look of a broken bone.
+	public static RagdollManager AddRagdollManager(GameObject go)
+	{
+		RagdollManager m = go.AddComponent<RagdollManager>();
+		m.hitClips = new AudioClip[6];
+		for (int i = 0; i < m.hitClips.Length; i++)
+			m.hitClips[i] = Clip("Hit " + i, 1);
+		m.carHitClips = new AudioClip[] { Clip("Car Hit", 1) };
+		m.constructionHitClips = new AudioClip[] { Clip("Construction Hit", 1) };
+		m.boneBreakClip = Clip("Bone Break", 1);
+		m.slidingClip = Clip("Sliding", 1);
+		m.boneMaterial = new Material();
 		return m;
 	}
 

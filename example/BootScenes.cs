@@ -12,14 +12,7 @@ public static class BootScenes
 		Assets.AddCharacterManager(managers);
 		Assets.AddVOManager(managers);
 		Fade(managers);
-		RagdollManager ragdolls = managers.AddComponent<RagdollManager>();
-		ragdolls.hitClips = new AudioClip[6];
-		for (int i = 0; i < ragdolls.hitClips.Length; i++)
-			ragdolls.hitClips[i] = Assets.Clip("Hit " + i, 1);
-		ragdolls.carHitClips = new AudioClip[] { Assets.Clip("Car Hit", 1) };
-		ragdolls.constructionHitClips = new AudioClip[] { Assets.Clip("Construction Hit", 1) };
-		ragdolls.boneBreakClip = Assets.Clip("Bone Break", 1);
-		ragdolls.slidingClip = Assets.Clip("Sliding", 1);
+		Assets.AddRagdollManager(managers);
 
 		GameObject spawn = new GameObject("Ragdoll Spawn");
 		spawn.transform.position = new Vector3(0, 3, 10);

@@ -35,15 +35,7 @@ public static class GameScene
 		bikes.boostEndClip = Assets.Clip("Boost End", .5f);
 		bikes.carHitCrumbs = new AudioCrumb[] { Assets.Crumb("Car Crash"), Assets.Crumb("Car Crunch") };
 		bikes.constructionHitCrumbs = new AudioCrumb[] { Assets.Crumb("Construction Crash") };
-		RagdollManager ragdolls = managers.AddComponent<RagdollManager>();
-		ragdolls.hitClips = new AudioClip[6];
-		for (int i = 0; i < ragdolls.hitClips.Length; i++)
-			ragdolls.hitClips[i] = Assets.Clip("Hit " + i, 1);
-		ragdolls.carHitClips = new AudioClip[] { Assets.Clip("Car Hit", 1) };
-		ragdolls.constructionHitClips = new AudioClip[] { Assets.Clip("Construction Hit", 1) };
-		ragdolls.boneBreakClip = Assets.Clip("Bone Break", 1);
-		ragdolls.slidingClip = Assets.Clip("Sliding", 1);
-		ragdolls.boneMaterial = new Material();
+		Assets.AddRagdollManager(managers);
 		BloodManager bloodManager = managers.AddComponent<BloodManager>();
 		bloodManager.bloodPrefab = blood.GetComponent<BloodSplat>();
 		bloodManager.bloodParentTransform = new GameObject("Blood").transform;
