@@ -7,13 +7,11 @@ using System.Text;
 
 namespace UnityEngine {
 	public enum KeyCode {
-		None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-		UpArrow = 273, DownArrow, RightArrow, LeftArrow
+		None = 0, Escape = 27, Space = 32, E = 101, Q = 113
 	}
 
 	public sealed class Input {
-		static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), pressed = new HashSet<KeyCode>(), downNow = new HashSet<KeyCode>();
+		static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();
 		static bool mouse, mousePressed, mouseReleased, mouseDownNow;
 		static Vector3 mousePos;
 		internal static bool mouseUpNow;
@@ -24,8 +22,8 @@ namespace UnityEngine {
 		internal static void SetKey(KeyCode key, bool down) {
 			if (!down)
 				held.Remove(key);
-			else if (held.Add(key))
-				pressed.Add(key);
+			else
+				held.Add(key);
 		}
 		internal static void SetMouse(Vector3 position, bool down) {
 			mousePos = position;
@@ -39,9 +37,6 @@ namespace UnityEngine {
 			mouse = down;
 		}
 		internal static void NewFrame() {
-			downNow.Clear();
-			downNow.UnionWith(pressed);
-			pressed.Clear();
 			mouseDownNow = mousePressed;
 			mouseUpNow = mouseReleased;
 			mousePressed = mouseReleased = false;
@@ -50,32 +45,17 @@ namespace UnityEngine {
 		}
 		internal static void Reset() {
 			held.Clear();
-			pressed.Clear();
-			downNow.Clear();
 			mouse = mousePressed = mouseReleased = mouseDownNow = mouseUpNow = false;
 			mousePos = pressPosition = releasePosition = accel = Vector3.zero;
 			typed = text = "";
 		}
 
 		public static bool GetKey(KeyCode key) { return held.Contains(key); }
-		public static bool GetKeyDown(KeyCode key) { return downNow.Contains(key); }
 		public static bool GetKey(string name) {
-			switch (name) {
-			case "escape": return GetKey(KeyCode.Escape);
-			case "space": return GetKey(KeyCode.Space);
-			case "return": return GetKey(KeyCode.Return);
-			case "backspace": return GetKey(KeyCode.Backspace);
-			case "tab": return GetKey(KeyCode.Tab);
-			case "up": return GetKey(KeyCode.UpArrow);
-			case "down": return GetKey(KeyCode.DownArrow);
-			case "left": return GetKey(KeyCode.LeftArrow);
-			case "right": return GetKey(KeyCode.RightArrow);
-			}
-			return name.Length == 1 && name[0] >= 'a' && name[0] <= 'z' && GetKey((KeyCode)name[0]);
+			return name == "escape" && GetKey(KeyCode.Escape);
 		}
 		public static bool GetMouseButton(int button) { return button == 0 && mouse; }
 		public static bool GetMouseButtonDown(int button) { return button == 0 && mouseDownNow; }
-		public static bool GetMouseButtonUp(int button) { return button == 0 && mouseUpNow; }
 		public static Vector3 mousePosition { get { return mousePos; } }
 		public static Vector3 acceleration { get { return accel; } }
 		public static string inputString { get { return text; } }
@@ -122,7 +102,6 @@ namespace UnityEngine {
 				generator = new System.Random(value);
 			}
 		}
-		public static float value { get { return (float)generator.NextDouble(); } }
 		public static float Range(float min, float max) { return min + (float)generator.NextDouble() * (max - min); }
 		public static int Range(int min, int max) {
 			if (max > min)
@@ -249,15 +228,6 @@ namespace UnityEngine {
 		public static void SetFloat(string key, float value) { Set(key, value); }
 		public static void SetString(string key, string value) { Set(key, value ?? ""); }
 		public static bool HasKey(string key) { return Values.ContainsKey(key); }
-		public static void DeleteKey(string key) {
-			if (Values.Remove(key))
-				Write();
-		}
-		public static void DeleteAll() {
-			Values.Clear();
-			Write();
-		}
-		public static void Save() { }
 	}
 
 	public sealed class Application {

@@ -82,7 +82,6 @@ namespace UnityEngine {
 		public static void SetMouse(Vector3 position, bool down) { Input.SetMouse(position, down); }
 		public static void SetAcceleration(Vector3 acceleration) { Input.accel = acceleration; }
 		public static void TypeText(string text) { Input.typed += text; }
-		public static void SetScreenSize(int w, int h) { Screen.SetResolution(w, h, Screen.fullScreen); }
 
 		public static bool TryFindGuiButton(string text, out Vector2 center) {
 			foreach (KeyValuePair<string, Rect> b in guiButtons)

@@ -241,7 +241,6 @@ namespace UnityEngine {
 			start = Time.now;
 		}
 		public void Stop() { playing = false; }
-		public void PlayOneShot(AudioClip clip) { }
 	}
 
 	public sealed class AudioListener : Behaviour {

@@ -12,7 +12,6 @@ namespace UnityEngine {
 		public Vector3 localPosition { get { return localPos; } set { localPos = value; } }
 		public Quaternion localRotation { get { return localRot; } set { localRot = value; } }
 		public Vector3 localScale { get { return localSc; } set { localSc = value; } }
-		public Vector3 localEulerAngles { get { return localRot.eulerAngles; } set { localRot = Quaternion.Euler(value.x, value.y, value.z); } }
 
 		public Transform parent {
 			get { return parentT; }
@@ -82,8 +81,6 @@ namespace UnityEngine {
 			rotation = q * rotation;
 		}
 
-		public int childCount { get { return children.Count; } }
-		public Transform GetChild(int index) { return children[index]; }
 		public Transform Find(string name) {
 			Transform t = this;
 			foreach (string part in name.Split('/')) {
