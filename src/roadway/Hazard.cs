@@ -22,8 +22,6 @@ public class Hazard : MonoBehaviour {
 		scorable.Reset();
 		
 		transform.position = position;
-		// face the road from either shoulder
-		transform.rotation = laneNumber == 0 ? Quaternion.identity : Quaternion.Euler(0, 180, 0);
 		SetVisibility(true);
 		
 		alive = true;
