@@ -117,30 +117,36 @@ class Peer : IDisposable
 
 public class TwoPlayerTests
 {
+	// Play, Multiplayer, and the match with the peer up to its start.
+	static void Match(Peer peer)
+	{
+		Start.Title();
+		Ride.Choose("Play");
+		Ride.Choose("Multiplayer");
+
+		// Handshake: this game is the server (the higher seed), then the clock sync the client would run.
+		peer.WaitFor(PacketType.OPPONENT_READY, 5);
+		peer.Send(PacketType.OPPONENT_READY, -1000f, 0, 1001, 0);
+		peer.Send(PacketType.OPPONENT_READY_ACK, "Peer");
+		peer.Step(.5f);
+		Assert.True(MultiplayerManager.i.isServer);
+		peer.Send(PacketType.CLOCK_SYNC);
+		Start.Until(() => Application.loadedLevelName == "Game", 10, "the ride never loaded");
+
+		// Once both are in the game the match begins: the start time (after the how-to-play texts) is agreed.
+		peer.WaitFor(PacketType.OPPONENT_IN_GAME, 5);
+		peer.Send(PacketType.OPPONENT_IN_GAME);
+		peer.WaitFor(PacketType.MATCH_START_TIME, 20);
+		peer.Send(PacketType.MATCH_START_TIME);
+		peer.Step(.5f);
+		Assert.True(MultiplayerManager.i.MatchReady());
+	}
+
 	[Fact]
 	public void TwoPlayersAreMatchedRideTheSameTrafficWinRematchAndSeeTheOtherLeave()
 	{
 		using (Peer peer = new Peer()) {
-			Start.Title();
-			Ride.Choose("Play");
-			Ride.Choose("Multiplayer");
-
-			// Handshake: this game is the server (the higher seed), then the clock sync the client would run.
-			peer.WaitFor(PacketType.OPPONENT_READY, 5);
-			peer.Send(PacketType.OPPONENT_READY, -1000f, 0, 1001, 0);
-			peer.Send(PacketType.OPPONENT_READY_ACK, "Peer");
-			peer.Step(.5f);
-			Assert.True(MultiplayerManager.i.isServer);
-			peer.Send(PacketType.CLOCK_SYNC);
-			Start.Until(() => Application.loadedLevelName == "Game", 10, "the ride never loaded");
-
-			// Once both are in the game the match begins: the start time (after the how-to-play texts) is agreed.
-			peer.WaitFor(PacketType.OPPONENT_IN_GAME, 5);
-			peer.Send(PacketType.OPPONENT_IN_GAME);
-			peer.WaitFor(PacketType.MATCH_START_TIME, 20);
-			peer.Send(PacketType.MATCH_START_TIME);
-			peer.Step(.5f);
-			Assert.True(MultiplayerManager.i.MatchReady());
+			Match(peer);
 			Assert.Single(peer.Packets(PacketType.PRE_SPAWN_OBJECTS));
 			Motorcycle bike = GameManager.i.Player, opponent = GameManager.i.Opponent;
 			Assert.Equal(23, opponent.gameObject.layer);
@@ -198,6 +204,20 @@ public class TwoPlayerTests
 			Assert.False(Start.Shows("Button: Ride Again Button"));
 			Commands.Tap("Menu Button");
 			Start.Until(() => Application.loadedLevelName == "Title", 5, "Menu never went to the title");
+		}
+	}
+
+	[Fact]
+	public void TheFirstToThirtyCloseCallsWins()
+	{
+		using (Peer peer = new Peer()) {
+			Match(peer);
+			Start.Until(() => GameManager.i.GameActive, 5, "the ride never began");
+			for (int score = 1; score <= 30; score++)
+				peer.Send(PacketType.SCORE, score);
+			Start.UntilShows("Button: Menu Button", 10);
+			Assert.True(Start.Shows("Text: You Lost"));
+			Assert.Equal(30, GameManager.i.OpponentScore);
 		}
 	}
 }
