@@ -50,6 +50,7 @@ public class Car : MonoBehaviour
     public virtual void Show(Vector3 origin, int lane, float laneOff, float signal, float changeLane)
     {
         StopAllCoroutines();
+        honking = false;
         
         player = GameManager.i.Player;
         
@@ -388,6 +389,7 @@ public class Car : MonoBehaviour
         reserved = false;
 		SetVisibility(transform, false);
 		StopAllCoroutines();
+		honking = false;
 		audio.Stop();
 		enabled = false;
 	}

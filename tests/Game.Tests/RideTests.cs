@@ -93,6 +93,20 @@ public class RideTests
 	}
 
 	[Fact]
+	public void ASavedRiderThatNoLongerExistsRidesAsTheDefaultRider()
+	{
+		Start.Title();
+		PlayerPrefs.SetInt("SelectedCharacterID", 4242);
+		Start.Restart("Title");
+		Ride.Choose("Play");
+		Ride.Choose("Arcade");
+		Start.Until(() => Application.loadedLevelName == "Game", 10, "the ride never loaded");
+		Start.Until(() => GameManager.i.GameActive, 10, "the ride never began");
+		Assert.Equal(1000, CharacterManager.i.SelectedCharacterID);
+		Assert.Equal(1000, Ride.Bike.characterID);
+	}
+
+	[Fact]
 	public void CrashShowsTheBillThenTheEndScreenAndSavesTheScoresOnce()
 	{
 		Ride.Begin("Arcade");
@@ -100,6 +114,14 @@ public class RideTests
 		int caps = GameManager.i.EarnedGasCaps;
 		Ride.Crash();
 		Start.Until(() => Time.timeScale < 1, 5, "no slow motion");
+		// The slide sounds on each ground contact, and stops once the rider lies still.
+		Ragdoll rider = Ride.Bike.RiderRagdoll;
+		AudioSource slide = rider.bodyRenderer.audio;
+		for (int contact = 0; contact < 2; contact++) {
+			Start.Until(() => !slide.isPlaying, 5, "the slide never stopped");
+			rider.Hit(8, null, 1);
+			Assert.True(slide.isPlaying && slide.clip == RagdollManager.i.slidingClip, "no slide on contact " + contact);
+		}
 		Start.UntilShows("Text: Estimated Medical Expenses: $", 40);
 		Assert.True(ScreenshotManager.i.ScreenshotTaken);
 		Assert.Contains(Commands.Screen(), l => l.StartsWith("Text: Broken ") || l.StartsWith("Text: Fractured "));
@@ -203,12 +225,18 @@ public class RideTests
 	{
 		Ride.Begin("Police Outrun");
 		bool chased = false, blocked = false, counting = false;
+		var passed = new HashSet<RoadBlock>();
+		bool litWhenPassed = false;
 		Ride.Along(0, 150, () => {
 			chased |= HighwayManager.i.CarsList.OfType<PoliceCar>().Any(p => p.IsAlive() && p.rigidbody.velocity.z > 0 && p.audio.isPlaying && p.audio.clip.name.StartsWith("Siren"));
 			blocked |= HighwayManager.i.RoadBlocksList.Any(b => b.IsAlive());
 			counting |= Start.Shows("Text: 1:3");
+			foreach (RoadBlock block in HighwayManager.i.RoadBlocksList.Where(b => b.IsAlive()))
+				passed.Add(block);
+			litWhenPassed |= passed.Where(b => b && !b.IsAlive()).SelectMany(b => b.GetComponentsInChildren<PoliceCar>()).Any(p => p.topLights.Any(l => l.enabled));
 		});
 		Assert.True(chased && blocked && counting, "chased " + chased + ", blocked " + blocked + ", clock counting " + counting);
+		Assert.True(passed.Count > 0 && !litWhenPassed, passed.Count + " road blocks passed, lit after: " + litWhenPassed);
 		Assert.Equal(GameState.EndGame, GameManager.i.GameState);
 		Start.UntilShows("Button: Menu Button", 5);
 		int score = PlayerPrefs.GetInt("HighScore-Fugitive");

@@ -711,7 +711,8 @@ public class GameManager : SingletonScript<GameManager>
             if(motorcycleCrashed == null || motorcycleCrashed.RiderRagdoll == null || motorcycleCrashed.RiderRagdoll.bipedTransform == null)
             {
                 Debug.Log("motorcycle crashed ragdoll bipedtransform is null");
-                yield return null;
+                EndGame();
+                yield break;
             }
             
             FloatingText text = Instantiate(endGameFloatingTextPrefab, motorcycleCrashed.RiderRagdoll.bipedTransform.transform.position + Vector3.up * .8f, Quaternion.identity) as FloatingText;
@@ -729,7 +730,8 @@ public class GameManager : SingletonScript<GameManager>
         if(motorcycleCrashed == null || motorcycleCrashed.RiderRagdoll == null || motorcycleCrashed.RiderRagdoll.bipedTransform == null)
         {
             Debug.Log("motorcycle crashed ragdoll bipedtransform is null 2");
-            yield return null;
+            EndGame();
+            yield break;
         }
 		
         FloatingText text2 = Instantiate(endGameFloatingTextPrefab, motorcycleCrashed.RiderRagdoll.bipedTransform.transform.position + Vector3.up * .8f, Quaternion.identity) as FloatingText;
@@ -1094,6 +1096,8 @@ public class GameManager : SingletonScript<GameManager>
 				{
 					Pause();
 				}
+				else
+					MenuButtonPressed();
 			}
 		}
 	}

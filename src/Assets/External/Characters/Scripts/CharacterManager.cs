@@ -63,6 +63,7 @@ public class CharacterManager : SingletonScript<CharacterManager>
         {
             Debug.Log("Couldn't find character with ID: " + selectedCharacterID + " defaulting");
             selectedCharacter = CharacterFromID(defaultCharacters[0]);
+            selectedCharacterID = defaultCharacters[0];
         }
 
         Debug.Log("Using character: " + selectedCharacterID);

@@ -121,6 +121,10 @@ public class RoadBlock : MonoBehaviour
 			scorableList[i].Reset();
 		}
 		StopAllCoroutines();
+		for (int i = 0; i < policeCarList.Count; i++)
+		{
+			policeCarList[i].StopCoroutine("PlaySirensHelper");
+		}
 		enabled = false;
 	}
 	

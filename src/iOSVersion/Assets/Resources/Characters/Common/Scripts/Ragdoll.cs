@@ -116,7 +116,7 @@ public class Ragdoll : MonoBehaviour
 			return;
 		}
 		AudioClip newClip = RagdollManager.i.slidingClip;
-		if (audioSource.clip != newClip && !audioSource.isPlaying)
+		if (audioSource.clip != newClip || !audioSource.isPlaying)
 		{
 			if (audioSource.clip != newClip)
 			{
@@ -151,7 +151,7 @@ public class Ragdoll : MonoBehaviour
 			carsHitList.Add(collision.gameObject.GetInstanceID());
 			Debugx.DevelopmentLog("hit car");
 		}
-		if (secondsSinceLastHitSound > 1f && layer != 8 && !(Random.Range(0, 2) != 0))
+		if (secondsSinceLastHitSound > 1f && layer != 8 && hardHitClips != null && !(Random.Range(0, 2) != 0))
 		{
 			if (force > 15f)
 			{
