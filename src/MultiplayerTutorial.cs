@@ -19,6 +19,7 @@ public class MultiplayerTutorial : SingletonScript<MultiplayerTutorial>
 		
 		if (!GameManager.i.MultiplayerGame)
 		{
+			visible = false;
 			Destroy(gameObject);
 		}
 		

@@ -152,6 +152,13 @@ public class TwoPlayerTests
 			Assert.Equal(23, opponent.gameObject.layer);
 			Assert.True(Start.Shows("Text: Peer"));
 
+			// The other saying again that it is in the game is answered once, not back and forth.
+			peer.Received.Clear();
+			peer.Send(PacketType.OPPONENT_IN_GAME);
+			peer.Send(PacketType.OPPONENT_IN_GAME);
+			peer.Step(.2f);
+			Assert.Single(peer.Packets(PacketType.OPPONENT_IN_GAME));
+
 			// The other's spawn comes here and is not sent back.
 			peer.Received.Clear();
 			peer.Send(PacketType.SPAWN_OBJECT, 0, 29, 3, .5f, 0f, 0f, NetworkTime.Time() + .5f);
@@ -170,9 +177,18 @@ public class TwoPlayerTests
 				peer.Step(Commands.FrameTime);
 			}
 			Assert.Contains(Commands.Screen(), l => l.StartsWith("Text: ") && l.EndsWith(" ft"));
+
 			float speed = bike.Speed;
 			Commands.Hold("left", 1);
 			Assert.True(bike.Speed < speed - 1, "braking left the speed at " + bike.Speed);
+
+			// An update after that second without one: the other eases from its place and speed toward the sent ones.
+			float offset = opponent.transform.position.z - bike.transform.position.z, opponentSpeed = opponent.Speed;
+			peer.Send(PacketType.MOTORCYCLE_UPDATE, NetworkTime.Time(), opponent.transform.position.x, offset - 20f, Quaternion.Euler(0, 180, 0), opponentSpeed - 20f, 0, 0, 0f);
+			peer.Step(.25f);
+			Assert.InRange(opponent.Speed, opponentSpeed - 10, opponentSpeed - 1);
+			Assert.InRange(opponent.transform.position.z - bike.transform.position.z, offset - 6, offset - 2);
+
 			Commands.Hold("Escape", .1f);
 			Assert.False(GameManager.i.Paused);
 
@@ -204,6 +220,49 @@ public class TwoPlayerTests
 			Assert.False(Start.Shows("Button: Ride Again Button"));
 			Commands.Tap("Menu Button");
 			Start.Until(() => Application.loadedLevelName == "Title", 5, "Menu never went to the title");
+		}
+	}
+
+	[Fact]
+	public void TheBackButtonLeavesTheMatchForTheTitle()
+	{
+		using (Peer peer = new Peer()) {
+			Match(peer);
+			Vector2 back;
+			peer.Until(() => Host.TryFindGuiButton("", out back), 20, "no back button");
+			Assert.True(Commands.TapGui(""));
+			peer.WaitFor(PacketType.DISCONNECT, 2);
+			Start.Until(() => Application.loadedLevelName == "Title", 5, "the back button never left");
+		}
+	}
+
+	[Fact]
+	public void AsTheClientTheGameSetsItsClockByTheServersEvenWhenEveryPingIsTheSame()
+	{
+		using (Peer peer = new Peer()) {
+			Start.Title();
+			Ride.Choose("Play");
+			Ride.Choose("Multiplayer");
+			peer.WaitFor(PacketType.OPPONENT_READY, 5);
+			peer.Send(PacketType.OPPONENT_READY, 2000f, 0, 1001, 0);
+			peer.Send(PacketType.OPPONENT_READY_ACK, "Peer");
+
+			// The server answers each time request in the frame it comes, with its clock 100 s ahead.
+			int answered = 0;
+			peer.Until(() => {
+				foreach (ByteStream request in peer.Packets(PacketType.TIME_REQUEST).Skip(answered)) {
+					int index = 0;
+					float sent = 0;
+					request.Deserialize(ref index);
+					request.Deserialize(ref sent);
+					peer.Send(PacketType.TIME_REQUEST, index, sent + 100f);
+					answered++;
+				}
+				return NetworkTime.clockSyncIsComplete;
+			}, 10, "the clock never synced");
+			Assert.False(MultiplayerManager.i.isServer);
+			Assert.Equal(100f, NetworkTime.usedClockDeltaF, 2);
+			Start.Until(() => Application.loadedLevelName == "Game", 10, "the ride never loaded");
 		}
 	}
 

@@ -168,7 +168,7 @@ public class Motorcycle : MonoBehaviour {
 		distanceTraveled = 0;
 		speed = 115f;
 		
-		var ragdollPrefab = SingletonScript<CharacterManager>.i.CharacterRagdoll(SingletonScript<CharacterManager>.i.SelectedCharacterID);
+		var ragdollPrefab = SingletonScript<CharacterManager>.i.CharacterRagdoll(SingletonScript<GameManager>.i.MultiplayerGame && SingletonScript<GameManager>.i.Opponent == this ? SingletonScript<MultiplayerManager>.i.OpponentCharacterID : SingletonScript<CharacterManager>.i.SelectedCharacterID);
 		riderRagdoll = Instantiate(ragdollPrefab) as Ragdoll;
 		riderRagdoll.gameObject.SetActiveRecursively(false);
 		
@@ -371,11 +371,12 @@ public class Motorcycle : MonoBehaviour {
 		pos.x = Mathf.MoveTowards(transform.position.x, targetXPosition, Time.deltaTime * 1.5f);
 		if(SingletonScript<MultiplayerManager>.i.isServer && SingletonScript<GameManager>.i.Opponent == this) {
 			pos.z = Mathf.MoveTowards(player.transform.position.z + startZOffset, player.transform.position.z + targetZOffset, Time.deltaTime * 0.15f * speed);
+			startZOffset = pos.z - player.transform.position.z;
 		}
 		if(!float.IsNaN(pos.x) && !float.IsNaN(pos.y) && !float.IsNaN(pos.z)) {
 			rigidbody.MovePosition(pos);
 		}
-		var percent = (targetNetworkTime - NetworkTime.Time()) / (targetNetworkTime - startNetworkTime);
+		var percent = (NetworkTime.Time() - startNetworkTime) / (targetNetworkTime - startNetworkTime);
 		if(!float.IsNaN(percent)) {
 			speed = Mathf.Clamp(Mathf.Lerp(startSpeed, targetSpeed, percent), 0, MaxSpeed);
 		}

@@ -441,11 +441,12 @@ public class MultiplayerManager : SingletonScript<MultiplayerManager> {
 	}
 	
 	public void OpponentStartedGame () {
+		bool alreadyInGame = opponentInGame;
 		opponentInGame = true;
 		Debugx.DevelopmentLog("opponent in game");
 		//respond with a message here to indicate that we have started the game as well
 		//in case the opponent is not receiving the messages we are sending ingame
-		if (GameManager.Exists() && GameManager.i.Player != null) {
+		if (!alreadyInGame && GameManager.Exists() && GameManager.i.Player != null) {
 			ByteStream packet = new ByteStream();
 			packet.Serialize((int)PacketType.OPPONENT_IN_GAME);
 			GameCenterMultiplayerBinding.sendRawMessageToAllPeers("MultiplayerManager","ReceivePacket",packet.Bytes,true);
@@ -580,8 +581,8 @@ public class MultiplayerManager : SingletonScript<MultiplayerManager> {
 	void Disconnect(bool localDisconnect=false) {
 		if (!connected) return;
 		if (matchActive && GameManager.i.GameActive) {
-			endGameReason = "opponent disconnected";
-			EndMatch(MatchEnd.PlayerLeft,GameManager.i.Player);
+			endGameReason = localDisconnect ? "you left" : "opponent disconnected";
+			EndMatch(MatchEnd.PlayerLeft,localDisconnect ? GameManager.i.Opponent : GameManager.i.Player);
 			GameManager.i.EndGame();
 		}
 		connected = false;

@@ -88,7 +88,7 @@ public class NetworkTime : SingletonScript<NetworkTime> {
 			float diff = timeRequestResults[i].z - median;
 			if (diff < 0)
 				diff = -diff;
-			if (diff < stdDev)
+			if (diff <= stdDev)
 				acceptedResults.Add(timeRequestResults[i]);
 		}
 		//find the mean deltas
