@@ -68,6 +68,7 @@ public class MuteButtonUI : UIToggleButton
 			timer += Time.deltaTime;
 			yield return null;
 		}
+		transform.localScale = startUpScale;
 	}
 	
 	private IEnumerator BerpOut()

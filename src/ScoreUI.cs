@@ -14,6 +14,7 @@ public class ScoreUI : MonoBehaviour
 	
 	private float startScale;
 	private Vector3 textScale;
+	private float shownOffset;
 		
 	private IEnumerator Start()
 	{
@@ -48,7 +49,11 @@ public class ScoreUI : MonoBehaviour
 		}
 		else if (score >= 10)
 		{
-			scoreText.transform.localScale = new Vector3(textScale.x * 0.75f, textScale.y * 0.75f, textScale.z * 0.85f);
+			scoreText.transform.localScale = new Vector3(textScale.x * 0.75f, textScale.y * 0.75f, textScale.z * 0.75f);
+		}
+		else
+		{
+			scoreText.transform.localScale = textScale;
 		}
 
 		scoreText.text = score.ToString();
@@ -87,7 +92,8 @@ public class ScoreUI : MonoBehaviour
 		float timer = 0;
 		float length = 0.9f;
 		
-		Vector3 startPos = transform.position;
+		Vector3 startPos = transform.position - Vector3.right * shownOffset;
+		shownOffset = outOffset;
 		
 		while (timer < length)
 		{

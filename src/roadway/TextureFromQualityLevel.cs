@@ -15,7 +15,7 @@ public class TextureFromQualityLevel : MonoBehaviour {
 	void Awake () {
 		QualitySetting setting = null;
 		for (int i = 0; i < settings.Length; i++) {
-			if (settings[i].minimumLevel >= QualitySettings.GetQualityLevel()) {
+			if (settings[i].minimumLevel <= QualitySettings.GetQualityLevel()) {
 				setting = settings[i];
 			}
 		}

@@ -42,6 +42,10 @@ namespace UnityEngine {
 			if (obj)
 				Host.destroyQueue.Add(new KeyValuePair<Object, double>(obj, Time.now + t));
 		}
+		public static void DestroyImmediate(Object obj) {
+			if (obj)
+				Host.DestroyNow(obj);
+		}
 		public static void DontDestroyOnLoad(Object target) {
 			GameObject g = target as GameObject ?? (target is Component ? ((Component)target).gameObject : null);
 			if (g)

@@ -93,6 +93,7 @@ namespace UnityEngine {
 		}
 		internal override void AfterClone() { instanced = false; }
 	}
+	public class MeshRenderer : Renderer { }
 
 	public class LineRenderer : Renderer {
 		internal Vector3[] positions = new Vector3[0];

@@ -33,6 +33,7 @@ public class CameraOrbit : MonoBehaviour {
 				Vector2 offset = currentPos - lastPos;
 				
 				rotationAngles.y += offset.x * 60 * Time.deltaTime;
+				cameraTransform.eulerAngles = rotationAngles;
 				lastPos = Inputx.InputPosition();
 				
 				yield return null;

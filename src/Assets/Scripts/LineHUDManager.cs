@@ -49,7 +49,7 @@ public class LineHUDManager : MonoBehaviour
 	{
 		scoreLines[index] = line;
 
-		StopCoroutine("ScoreHelper");
+		StopAllCoroutines();
 		StartCoroutine("ScoreHelper");
 	}
 
@@ -75,7 +75,7 @@ public class LineHUDManager : MonoBehaviour
 		{
 			lineOpacities[i] = Mathfx.Berp(start, end, timer / length);
 			lineOffsets[i] = Mathfx.Berp(start2, end2, timer / length);
-			timer += Time.fixedDeltaTime;
+			timer += Time.deltaTime;
 			yield return null;
 		}
 		lineOpacities[i] = end;
@@ -89,9 +89,12 @@ public class LineHUDManager : MonoBehaviour
 
 		if (lineOpacities[0] > 0.001f || lineOpacities[4] > 0.001f)
 		{
-			GUI.color = new Color(1, 1, 1, lineOpacities[0]);
-			GUI.matrix = Matrix4x4x.ScaleAtOrigin(Vector3.zero, Vector3.one * scaleObject) * Matrix4x4x.Translate(Vector3.right * lineOffsets[0]);
-			GUI.Label(new Rect(-36, 240, 480, 32), scoreLines[0], textStyle);
+			for (int i = 0; i < 5; i++)
+			{
+				GUI.color = new Color(1, 1, 1, lineOpacities[i]);
+				GUI.matrix = Matrix4x4x.ScaleAtOrigin(Vector3.zero, Vector3.one * scaleObject) * Matrix4x4x.Translate(Vector3.right * lineOffsets[i]);
+				GUI.Label(new Rect(-36, 240 - i * 32, 480, 32), scoreLines[i], textStyle);
+			}
 			GUI.color = Color.white;
 		}
 

@@ -23,7 +23,7 @@ public class MusicManager : SingletonScript<MusicManager>
 
         set
         {
-            muted = !muted;
+            muted = value;
 
             PlayerPrefs.SetInt("MuteMusic", (muted) ? 1 : 0);
         }

@@ -285,7 +285,7 @@ public class CustomizeScreen : SingletonScript<CustomizeScreen>
 		for(int i = 0; i < playerIconTransforms.Length; i++)
 		{
 			Pulse pulseScript = playerIconTransforms[i].GetComponent<Pulse>();
-			Destroy(pulseScript);
+			DestroyImmediate(pulseScript);
 			
 			if(IsSelectedItem(i))
 			{

@@ -58,7 +58,7 @@ public static class DialogManager
 		
 		TextMesh textMesh = textObject.AddComponent<TextMesh>();
 		textMesh.text = text;
-		textObject.AddComponent<Renderer>();
+		textObject.AddComponent<MeshRenderer>();
 		return textMesh;
 	}
 	

@@ -25,6 +25,13 @@ public class FullscreenButtonUI  : UIButton
 	{
 		s_Instance = this;
 	}
+	
+	private Vector3 startUpScale;
+	
+	private void Awake ()
+	{
+		startUpScale = transform.localScale;
+	}
 
 	public override void Show()
 	{
@@ -60,7 +67,7 @@ public class FullscreenButtonUI  : UIButton
 		float length = 0.5f;
 		
 		Vector3 startScale = Vector3.one * 0.01f;
-		Vector3 targetScale = transform.localScale;
+		Vector3 targetScale = startUpScale;
 		
 		while(timer < length)
 		{
@@ -69,6 +76,7 @@ public class FullscreenButtonUI  : UIButton
 			timer += Time.deltaTime;
 			yield return null;
 		}
+		transform.localScale = targetScale;
 	}
 	
 	IEnumerator BerpOut()
@@ -86,7 +94,7 @@ public class FullscreenButtonUI  : UIButton
 			timer += Time.deltaTime;
 			yield return null;
 		}
-		transform.localScale = startScale;
+		transform.localScale = startUpScale;
 		base.Hide(true);	// get rid of us for real
 	}
 }

@@ -18,7 +18,7 @@ public class FadeInFromSide : MonoBehaviour {
 	
 	void Update () {
 		timer += Time.deltaTime;
-		transform.localPosition = Vector3x.Berp(startOffset, startPos, timer / length);
+		transform.localPosition = Vector3x.Berp(startPos + startOffset, startPos, timer / length);
 		renderer.material.color = new Color(1, 1, 1, timer / length);
 		if(timer > length) {
 			Destroy(this);
