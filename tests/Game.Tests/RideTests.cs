@@ -15,6 +15,11 @@ public static class Ride
 	public static void Begin(string gameType, int seed = 1)
 	{
 		Start.Title(seed);
+		FromTitle(gameType, seed);
+	}
+
+	public static void FromTitle(string gameType, int seed = 1)
+	{
 		Choose("Play");
 		Choose(gameType);
 		Start.Until(() => Application.loadedLevelName == "Game", 10, "the ride never loaded");
@@ -98,10 +103,7 @@ public class RideTests
 		Start.Title();
 		PlayerPrefs.SetInt("SelectedCharacterID", 4242);
 		Start.Restart("Title");
-		Ride.Choose("Play");
-		Ride.Choose("Arcade");
-		Start.Until(() => Application.loadedLevelName == "Game", 10, "the ride never loaded");
-		Start.Until(() => GameManager.i.GameActive, 10, "the ride never began");
+		Ride.FromTitle("Arcade");
 		Assert.Equal(1000, CharacterManager.i.SelectedCharacterID);
 		Assert.Equal(1000, Ride.Bike.characterID);
 	}
@@ -114,6 +116,7 @@ public class RideTests
 		int caps = GameManager.i.EarnedGasCaps;
 		Ride.Crash();
 		Start.Until(() => Time.timeScale < 1, 5, "no slow motion");
+
 		// The slide sounds on each ground contact, and stops once the rider lies still.
 		Ragdoll rider = Ride.Bike.RiderRagdoll;
 		AudioSource slide = rider.bodyRenderer.audio;

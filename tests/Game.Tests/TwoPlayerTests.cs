@@ -177,7 +177,6 @@ public class TwoPlayerTests
 				peer.Step(Commands.FrameTime);
 			}
 			Assert.Contains(Commands.Screen(), l => l.StartsWith("Text: ") && l.EndsWith(" ft"));
-
 			float speed = bike.Speed;
 			Commands.Hold("left", 1);
 			Assert.True(bike.Speed < speed - 1, "braking left the speed at " + bike.Speed);
