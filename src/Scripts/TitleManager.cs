@@ -250,9 +250,9 @@ public class TitleManager : SingletonScript<TitleManager>
 		} else if (buttonType == ButtonType.LocalScores) {
 			LeaderboardManager.i.ShowLeaderboard("CLOSE_CALLS");
 		} else if (buttonType == ButtonType.Singleplayer) {
-			StartSingleplayer(0);
+			StartSingleplayer((int)GameType.Arcade);
 		} else if (buttonType == ButtonType.PoliceOutrun) {
-			StartSingleplayer(2);
+			StartSingleplayer((int)GameType.Fugitive);
 		} else if (buttonType == ButtonType.Multiplayer) {
 			MultiplayerManager.i.ShowMatchmaker();
 		} else if (buttonType == ButtonType.Quit) {
@@ -289,9 +289,9 @@ public class TitleManager : SingletonScript<TitleManager>
 		}
 	}
 
-	void StartSingleplayer (int gametype)
+	void StartSingleplayer (int gameType)
 	{
-		PlayerPrefs.SetInt("GameType", gametype);
+		PlayerPrefs.SetInt("GameType", gameType);
 		VOManager.i.Play(VOManager.Type.MenuLetsRide);
 		StartCoroutine(NewGameHelper());
 		_animatedMotorcycle.GetComponentInChildren<Animation>().Play("whellie");
@@ -314,7 +314,7 @@ public class TitleManager : SingletonScript<TitleManager>
 	{
 		WaitingForOpponentUI.i.Hide();
 
-		PlayerPrefs.SetInt("GameType", 1);
+		PlayerPrefs.SetInt("GameType", (int)GameType.ArcadeMultiplayer);
 		VOManager.i.Play(VOManager.Type.MenuLetsRide);
 		StartCoroutine(NewGameHelper());
 	}

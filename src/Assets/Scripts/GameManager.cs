@@ -282,7 +282,7 @@ public class GameManager : SingletonScript<GameManager>
 			while (true)
 			{
 				ByteStream stream = new ByteStream();
-				stream.Serialize(6); //ready to play - in the game now (in new game)
+				stream.Serialize((int)PacketType.OPPONENT_IN_GAME); //ready to play - in the game now (in new game)
 				GameCenterMultiplayerBinding.sendRawMessageToAllPeers("MultiplayerManager", "ReceivePacket", stream.Bytes, true);
 				float timer = 0f;
 				
@@ -385,7 +385,7 @@ public class GameManager : SingletonScript<GameManager>
 			float increaseSpeedTo = Mathf.Clamp(multiplayerMotorcycleSpeed + (8f), 0f, Motorcycle.MaxSpeed);
 
 			ByteStream stream = new ByteStream();
-			stream.Serialize(9); //requesting speed increase
+			stream.Serialize((int)PacketType.INCREASE_SPEED); //requesting speed increase
 			stream.Serialize(increaseSpeedTo);
 			GameCenterMultiplayerBinding.sendRawMessageToAllPeers("MultiplayerManager", "ReceivePacket", stream.Bytes, true);
 
@@ -478,7 +478,7 @@ public class GameManager : SingletonScript<GameManager>
 		if (MultiplayerGame && gameActive && SingletonScript<MultiplayerManager>.i.MatchReady())
 		{
             ByteStream stream = new ByteStream();
-            stream.Serialize(10); //motorcycle physics
+            stream.Serialize((int)PacketType.MOTORCYCLE_UPDATE); //motorcycle physics
             stream.Serialize(NetworkTime.Time());
             stream.Serialize(player.transform.position.x);
             
@@ -548,7 +548,7 @@ public class GameManager : SingletonScript<GameManager>
 			if(MultiplayerGame)
 			{
 	            ByteStream stream = new ByteStream();
-	            stream.Serialize(11);
+	            stream.Serialize((int)PacketType.SCORE);
 	            stream.Serialize(scoringMotorcycle.Score);
 	            GameCenterMultiplayerBinding.sendRawMessageToAllPeers("MultiplayerManager", "ReceivePacket", stream.Bytes, true);
 			}
