@@ -501,7 +501,7 @@ public class TitleManager : SingletonScript<TitleManager>
 		if (_animatedMotorcycle)
 			Destroy(_animatedMotorcycle.gameObject);
 
-		Motorcycle motorcycle = (Instantiate(SingletonScript<CharacterManager>.i.CharacterPrefab(characterID), motorcycleTransform.position, motorcycleTransform.rotation) as Motorcycle);
+		Motorcycle motorcycle = Instantiate(SingletonScript<CharacterManager>.i.CharacterPrefab(characterID), motorcycleTransform.position, motorcycleTransform.rotation) as Motorcycle;
 		motorcycle.enabled = false;
 		motorcycle.ScoreCollider.enabled = false;
 		motorcycle.RearLight.enabled = false;
@@ -512,8 +512,8 @@ public class TitleManager : SingletonScript<TitleManager>
 		_animatedMotorcycle.rearTireTransform = motorcycle.rearTireTransform;
 		_animatedMotorcycle.frontTireTransform = motorcycle.frontTireTransform;
 
-		_animatedMotorcycle.bikerRenderer.material.mainTexture = SingletonScript<CharacterManager>.i.BodyTexture(characterID, SingletonScript<CharacterManager>.i.GetBodyIndex(characterID)) as Texture;
-		_animatedMotorcycle.bikeRenderer.material.mainTexture = SingletonScript<CharacterManager>.i.BikeTexture(characterID, SingletonScript<CharacterManager>.i.GetBikeIndex(characterID)) as Texture;
+		_animatedMotorcycle.bikerRenderer.material.mainTexture = SingletonScript<CharacterManager>.i.BodyTexture(characterID, SingletonScript<CharacterManager>.i.GetBodyIndex(characterID));
+		_animatedMotorcycle.bikeRenderer.material.mainTexture = SingletonScript<CharacterManager>.i.BikeTexture(characterID, SingletonScript<CharacterManager>.i.GetBikeIndex(characterID));
 
 		_animatedMotorcycle.transform.localScale *= 1.25f;
 

@@ -54,7 +54,7 @@ public class TitleTire : MonoBehaviour {
 		bumpCrumb.Play();
 		
 		while (timer < length) {
-			float scale = Mathfx.Berp(1.5f, 1f, (float)timer/length);
+			float scale = Mathfx.Berp(1.5f, 1f, timer/length);
 			transform.localScale = new Vector3(startScale.x * scale, startScale.y * scale, startScale.z * scale);
 			
 			timer += Time.deltaTime;

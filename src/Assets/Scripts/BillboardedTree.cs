@@ -13,7 +13,7 @@ public class BillboardedTree : MonoBehaviour {
 	void Update() {
 		if (!renderer.enabled) return;
 		
-		Vector3 diff = ((cameraToLookAtTransform.position - transform.position));
+		Vector3 diff = cameraToLookAtTransform.position - transform.position;
 		diff.x = diff.z = 0;
 		transform.LookAt(cameraToLookAtTransform.position - diff);
 	}

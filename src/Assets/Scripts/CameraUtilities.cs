@@ -43,18 +43,18 @@ public class CameraUtilities : MonoBehaviour {
 			}
 			
 			if (iFunc == Vector3InterpolationFunction.Lerp) {
-				cameraTransform.transform.position = Vector3.Lerp(startPos, endPos, timer / length);
+				cameraTransform.position = Vector3.Lerp(startPos, endPos, timer / length);
 			} else if (iFunc == Vector3InterpolationFunction.Hermite) {
-				cameraTransform.transform.position = Vector3x.Hermite(startPos, endPos, timer / length);
+				cameraTransform.position = Vector3x.Hermite(startPos, endPos, timer / length);
 			} else if (iFunc == Vector3InterpolationFunction.Berp) {
-				cameraTransform.transform.position = Vector3x.Berp(startPos, endPos, timer / length);
+				cameraTransform.position = Vector3x.Berp(startPos, endPos, timer / length);
 			}
-			cameraTransform.transform.rotation = Quaternion.Slerp(startRot, endRot, timer / length);
+			cameraTransform.rotation = Quaternion.Slerp(startRot, endRot, timer / length);
 			yield return null;
 		}
 		
-		cameraTransform.transform.position = endPos;
-		cameraTransform.transform.rotation = endRot;
+		cameraTransform.position = endPos;
+		cameraTransform.rotation = endRot;
 		panning = false;
 	}
 	

@@ -228,7 +228,7 @@ public class CustomizeScreen : SingletonScript<CustomizeScreen>
 				
 				checkmarkTransform.renderer.enabled = true;
 				checkmarkTransform.parent = playerIconTransforms[i];
-				checkmarkTransform.transform.localPosition = checkmarkOffset;
+				checkmarkTransform.localPosition = checkmarkOffset;
 			}
 		}
 	}
@@ -327,7 +327,7 @@ public class CustomizeScreen : SingletonScript<CustomizeScreen>
 	
 	void IconPressed(UIButton button)
 	{
-		string buttonName = button.name.ToString();
+		string buttonName = button.name;
 		int id = int.Parse(buttonName.Substring(buttonName.Length-1, 1)) - 1;
 			
 		if(!viewingBoosts)

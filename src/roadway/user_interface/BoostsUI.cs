@@ -99,7 +99,7 @@ public class BoostsUI : SingletonScript<BoostsUI> {
 				yield break;
 			}
 	
-			float scale = Mathfx.Berp(1.2f, 1f, (float)timer/length);
+			float scale = Mathfx.Berp(1.2f, 1f, timer/length);
 			transform.localScale = new Vector3(startScale.x * scale,
 			startScale.y * scale, startScale.z);
 			

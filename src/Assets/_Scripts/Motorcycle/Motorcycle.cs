@@ -120,7 +120,7 @@ public class Motorcycle : MonoBehaviour {
 	void Awake () {
 	    nameTextMesh.text = string.Empty;
 	    recordTextMesh.text = string.Empty;
-		boosterSource = gameObject.AddComponent<AudioSource>() as AudioSource;
+		boosterSource = gameObject.AddComponent<AudioSource>();
 		
 		shadowRenderer.transform.localPosition = new Vector3(shadowRenderer.transform.localPosition.x, -0.11f, shadowRenderer.transform.localPosition.z);
 		

@@ -38,7 +38,7 @@ public class MultiplayerManager : SingletonScript<MultiplayerManager> {
 	
 	//version number needs to be incremented every time multiplayer code is changed
 	public uint MultiplayerVersionNumber {
-		get { return (uint)2; }
+		get { return 2; }
 	}
 	
 	public bool MatchActive {
@@ -135,7 +135,7 @@ public class MultiplayerManager : SingletonScript<MultiplayerManager> {
 		ByteStream stream = new ByteStream(packet);
 		int packetType=0;
 		stream.Deserialize(ref packetType);
-		switch ((PacketType)(packetType)) {
+		switch ((PacketType)packetType) {
 			case PacketType.DISCONNECT:
 				SingletonScript<MultiplayerManager>.i.Disconnect();
 				break;
@@ -369,7 +369,7 @@ public class MultiplayerManager : SingletonScript<MultiplayerManager> {
 						ByteStream packet = new ByteStream();
 						matchStartTime = NetworkTime.Time() + 4.0f;
 						packet.Serialize((int)PacketType.MATCH_START_TIME);
-						packet.Serialize((float)matchStartTime);
+						packet.Serialize(matchStartTime);
 						Debug.Log(matchStartTime + " " + NetworkTime.Time());
 						Debug.Log("sending match start time");
 						//send the start time to the client
@@ -432,8 +432,8 @@ public class MultiplayerManager : SingletonScript<MultiplayerManager> {
 				pos.z=zpos;
 			}
 			moto.rigidbody.MoveRotation(rot);
-			moto.isBraking = isBraking == 1 ? true : false;
-			moto.isAccelerating = isAccelerating == 1 ? true : false;
+			moto.isBraking = isBraking == 1;
+			moto.isAccelerating = isAccelerating == 1;
 			moto.SetLeanRotation(leanRotation);
 			moto.MultiplayerUpdateTargets(pos,rot,speed,localTime - lastMotorcycleUpdateTime);
 			lastMotorcycleUpdateTime = localTime;

@@ -21,9 +21,9 @@ public class PoliceCar : Car
 	public override void Setup()
 	{
 		base.Setup();
-		accelerateSpeed = UnityEngine.Random.Range(40f, 60f);
-		brakeSpeed = UnityEngine.Random.Range(20f, 40f);
-		speedMultiplier = UnityEngine.Random.Range(0.9f, 1.05f);
+		accelerateSpeed = Random.Range(40f, 60f);
+		brakeSpeed = Random.Range(20f, 40f);
+		speedMultiplier = Random.Range(0.9f, 1.05f);
 	}
 	
 	public override void Show(Vector3 origin, int lane, float laneOff, float signal, float changeLane)
@@ -39,7 +39,7 @@ public class PoliceCar : Car
 		SetColliderMaterial(transform, frictionLessMat);
 		pursuingMotorcycle = false;
 		crashed = false;
-		turnSpeed = UnityEngine.Random.Range(0.015f, Mathf.Lerp(0.05f, 0.08f, Mathf.InverseLerp(85f, 200f, player.Speed))) * (UnityEngine.Random.Range(0, 2) == 0 ? -1f : 1f);
+		turnSpeed = Random.Range(0.015f, Mathf.Lerp(0.05f, 0.08f, Mathf.InverseLerp(85f, 200f, player.Speed))) * (Random.Range(0, 2) == 0 ? -1f : 1f);
 	}
 	
 	private IEnumerator PursueMotorcycleHelper()
@@ -93,9 +93,9 @@ public class PoliceCar : Car
 
 	private IEnumerator PlaySirensHelper()
 	{
-		yield return new WaitForSeconds(UnityEngine.Random.Range(0f, 0.3f));
+		yield return new WaitForSeconds(Random.Range(0f, 0.3f));
 		audio.loop = true;
-		audio.clip = sirenClips[UnityEngine.Random.Range(0, sirenClips.Length)];
+		audio.clip = sirenClips[Random.Range(0, sirenClips.Length)];
 		audio.Play();
 		while (true)
 		{
@@ -130,7 +130,7 @@ public class PoliceCar : Car
 		}
 		if (!crashed)
 		{
-			if (UnityEngine.Random.Range(0, 1000) == 0)
+			if (Random.Range(0, 1000) == 0)
 			{
 				turnSpeed = -turnSpeed;
 			}
@@ -183,7 +183,7 @@ public class PoliceCar : Car
 		crashed = true;
 		rigidbody.angularVelocity = Vector3.zero;
 		float[] spinSpeeds = new float[] { 6500f, -6500f, 3000f, -3000f };
-		rigidbody.AddTorque(transform.right * spinSpeeds[UnityEngine.Random.Range(0, spinSpeeds.Length)]);
+		rigidbody.AddTorque(transform.right * spinSpeeds[Random.Range(0, spinSpeeds.Length)]);
 		HighwayManager.i.inPursuit = false;
 	}
 	

@@ -21,14 +21,14 @@ public class RoadBlock : MonoBehaviour
 		}
 		foreach (Transform police in policeCarsTransform)
 		{
-			PoliceCar policeCar = Object.Instantiate(HighwayManager.i.policePrefab, police.transform.position, police.transform.rotation) as PoliceCar;
+			PoliceCar policeCar = Instantiate(HighwayManager.i.policePrefab, police.position, police.rotation) as PoliceCar;
 			policeCar.transform.parent = transform;
-			policeCar.transform.localScale = police.transform.localScale;
-			if ((bool)policeCar.frontLights)
+			policeCar.transform.localScale = police.localScale;
+			if (policeCar.frontLights)
 			{
-				Object.Destroy(policeCar.frontLights);
+				Destroy(policeCar.frontLights);
 			}
-			Object.Destroy(policeCar.GetComponent<Scorable>());
+			Destroy(policeCar.GetComponent<Scorable>());
 			policeCarList.Add(policeCar);
 		}
 		SetVisibility(transform, false);
@@ -72,7 +72,7 @@ public class RoadBlock : MonoBehaviour
 			trans.rigidbody.detectCollisions = enabled;
 			trans.rigidbody.isKinematic = !enabled;
 		}
-		if ((bool)trans.audio)
+		if (trans.audio)
 		{
 			if (enabled)
 			{
@@ -140,6 +140,6 @@ public class RoadBlock : MonoBehaviour
 	
 	private void OnDestroy()
 	{
-		Object.Destroy(gameObject);
+		Destroy(gameObject);
 	}
 }

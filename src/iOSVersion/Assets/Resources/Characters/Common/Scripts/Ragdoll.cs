@@ -130,11 +130,11 @@ public class Ragdoll : MonoBehaviour
 		Rangef hitRange = new Rangef(5f, 20f);
 		if (force > 25f)
 		{
-			AudioSourcex.PlayClipAtPosition(hitClips[UnityEngine.Random.Range(4, 6)], transform.position, Mathf.Clamp(Mathf.InverseLerp(hitRange.min, hitRange.max, force), 0.1f, 1f), UnityEngine.Random.Range(0.85f, 1f) * Time.timeScale);
+			AudioSourcex.PlayClipAtPosition(hitClips[Random.Range(4, 6)], transform.position, Mathf.Clamp(Mathf.InverseLerp(hitRange.min, hitRange.max, force), 0.1f, 1f), Random.Range(0.85f, 1f) * Time.timeScale);
 		}
 		else if (force > 3f)
 		{
-			AudioSourcex.PlayClipAtPosition(hitClips[UnityEngine.Random.Range(2, 4)], transform.position, Mathf.Clamp(Mathf.InverseLerp(hitRange.min, hitRange.max, force), 0.2f, 1f), UnityEngine.Random.Range(0.85f, 1f) * Time.timeScale);
+			AudioSourcex.PlayClipAtPosition(hitClips[Random.Range(2, 4)], transform.position, Mathf.Clamp(Mathf.InverseLerp(hitRange.min, hitRange.max, force), 0.2f, 1f), Random.Range(0.85f, 1f) * Time.timeScale);
 		}
 		secondsSinceLastGroundHit = 0f;
 	}
@@ -151,7 +151,7 @@ public class Ragdoll : MonoBehaviour
 			carsHitList.Add(collision.gameObject.GetInstanceID());
 			Debugx.DevelopmentLog("hit car");
 		}
-		if (secondsSinceLastHitSound > 1f && layer != 8 && hardHitClips != null && !(Random.Range(0, 2) != 0))
+		if (secondsSinceLastHitSound > 1f && layer != 8 && hardHitClips != null && Random.Range(0, 2) == 0)
 		{
 			if (force > 15f)
 			{
@@ -197,7 +197,7 @@ public class Ragdoll : MonoBehaviour
 			return;
 		}
 		AudioCrumb.PlayWithPitchAdjustment(RagdollManager.i.boneBreakClip);
-		if (UnityEngine.Random.Range(0, 2) == 0)
+		if (Random.Range(0, 2) == 0)
 		{
 			int ratioPos = Random.Range(0, hardHitClips.Length);
 			AudioCrumb.PlayWithPitchAdjustment(hardHitClips[ratioPos]);
@@ -240,9 +240,9 @@ public class Ragdoll : MonoBehaviour
 	
 	void LateUpdate()
 	{
-		if ((bool)shadowTransform)
+		if (shadowTransform)
 		{
-			shadowTransform.position = shadowTransform.transform.parent.position + Vector3.up * 2.5f;
+			shadowTransform.position = shadowTransform.parent.position + Vector3.up * 2.5f;
 			shadowTransform.rotation = Quaternion.LookRotation(-Vector3.up);
 		}
 	}

@@ -9,9 +9,9 @@ public class RagdollBody : MonoBehaviour
 	{
 		if (timeInAir > 2f)
 		{
-			if (rigidbody.velocity.y > 10f && UnityEngine.Random.Range(0, 3) == 0)
+			if (rigidbody.velocity.y > 10f && Random.Range(0, 3) == 0)
 			{
-				GameManager.i.SlowMo(UnityEngine.Random.Range(0f, 0.1f));
+				GameManager.i.SlowMo(Random.Range(0f, 0.1f));
 			}
 		}
 		if (rigidbody.velocity.magnitude > 1f)

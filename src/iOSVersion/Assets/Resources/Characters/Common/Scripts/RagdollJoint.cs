@@ -81,23 +81,23 @@ public class RagdollJoint : MonoBehaviour
 		if (layer == 8 || layer == 10 || layer == 13 || layer == 15)
 		{
 			float hitVelocity = collision.relativeVelocity.magnitude;
-			int divisor = ((layer != 8) ? 2 : 1);
+			int divisor = layer != 8 ? 2 : 1;
 			ragdoll.Hit(layer, collision, hitVelocity);
 			if (hitVelocity > maxHitVelocity)
 			{
 				if (!broken)
 				{
-					if (hitVelocity > UnityEngine.Random.Range(15f, 45f) * divisor && UnityEngine.Random.Range(0, 2 * divisor) == 0)
+					if (hitVelocity > Random.Range(15f, 45f) * divisor && Random.Range(0, 2 * divisor) == 0)
 					{
 						BreakHelper(false);
-						base.gameObject.BroadcastMessage("BreakOrphan", null, SendMessageOptions.DontRequireReceiver);
+						gameObject.BroadcastMessage("BreakOrphan", null, SendMessageOptions.DontRequireReceiver);
 					}
-					else if (layer == 10 && hitVelocity > 5f && UnityEngine.Random.Range(0, 3 * divisor) == 0)
+					else if (layer == 10 && hitVelocity > 5f && Random.Range(0, 3 * divisor) == 0)
 					{
 						BreakHelper(false);
-						base.gameObject.BroadcastMessage("BreakOrphan", null, SendMessageOptions.DontRequireReceiver);
+						gameObject.BroadcastMessage("BreakOrphan", null, SendMessageOptions.DontRequireReceiver);
 					}
-					else if (hitVelocity > UnityEngine.Random.Range(5f, 35f) * divisor && UnityEngine.Random.Range(0, 3 * divisor) == 0)
+					else if (hitVelocity > Random.Range(5f, 35f) * divisor && Random.Range(0, 3 * divisor) == 0)
 					{
 						BreakHelper(true);
 					}
@@ -106,7 +106,7 @@ public class RagdollJoint : MonoBehaviour
 			}
 			if (layer != 10 && layer != 13 && broken && collision.contacts.Length > 0 && hitVelocity < 3f)
 			{
-				BloodSplat bloodSplat = Object.Instantiate(BloodManager.instance.bloodPrefab, collision.contacts[0].point, Quaternion.Euler(0f, UnityEngine.Random.Range(-120f, 120f), 0f) * Quaternion.LookRotation(collision.contacts[0].normal)) as BloodSplat;
+				BloodSplat bloodSplat = Instantiate(BloodManager.instance.bloodPrefab, collision.contacts[0].point, Quaternion.Euler(0f, Random.Range(-120f, 120f), 0f) * Quaternion.LookRotation(collision.contacts[0].normal)) as BloodSplat;
 				bloodSplat.transform.parent = BloodManager.instance.bloodParentTransform;
 				bloodSplat.player = ragdoll;
 				bloodSplat.transform.localScale = bloodSplat.transform.localScale * Mathf.Clamp(hitVelocity * 0.15f, 0.01f, 1f);
@@ -120,11 +120,11 @@ public class RagdollJoint : MonoBehaviour
 		{
 			return;
 		}
-		if (UnityEngine.Random.Range(0, 3) != 0)
+		if (Random.Range(0, 3) != 0)
 		{
 			return;
 		}
-		BreakHelper(UnityEngine.Random.Range(0, 2) == 0);
+		BreakHelper(Random.Range(0, 2) == 0);
 	}
 
 	private void BreakHelper(bool fracture)
@@ -143,7 +143,7 @@ public class RagdollJoint : MonoBehaviour
 		{
 			return;
 		}
-		GameManager.i.SlowMo((!(ragdoll.TimeInAir > 0.2f)) ? UnityEngine.Random.Range(0.8f, 1.5f) : UnityEngine.Random.Range(0f, 0.7f));
+		GameManager.i.SlowMo(ragdoll.TimeInAir > 0.2f ? Random.Range(0f, 0.7f) : Random.Range(0.8f, 1.5f));
 		if (fracture)
 		{
 			GameManager.i.IncreaseBill(brokenCost);

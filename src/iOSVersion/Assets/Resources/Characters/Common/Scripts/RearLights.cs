@@ -11,7 +11,7 @@ public class RearLights : MonoBehaviour
 		rearLightStartScale = new List<Vector3>();
 		foreach (Transform light in transform)
 		{
-			rearLightStartScale.Add(light.transform.localScale);
+			rearLightStartScale.Add(light.localScale);
 		}
 	}
 	
