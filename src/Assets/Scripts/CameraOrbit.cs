@@ -23,8 +23,7 @@ public class CameraOrbit : MonoBehaviour {
 			
 			rotatingCamera = true;
 			if (Inputx.InputDownStart()) {
-				Vector3 startAngles = cameraTransform.eulerAngles;
-				rotationAngles = startAngles;
+				rotationAngles = cameraTransform.eulerAngles;
 			}
 			
 			Vector2 lastPos = Inputx.InputPosition();

@@ -743,8 +743,7 @@ public class HighwayManager : SingletonScript<HighwayManager>
 		//sort them based on how close they are
 		sortedRoadblocks.Sort(delegate(RoadBlock a, RoadBlock b)
 		{
-			Vector3 apos = a.transform.position;
-			return apos.z.CompareTo(b.transform.position.z);
+			return a.transform.position.z.CompareTo(b.transform.position.z);
 		});
 		//it's too far ahead if there's no more enabled roadblocks
 		if (sortedRoadblocks.Count > 0)

@@ -268,11 +268,9 @@ public class Motorcycle : MonoBehaviour {
 		animationTarget.Stop("whellie");
 		animationTarget.Stop("drive-act-1");
 		animationTarget.Stop("drive-act-2");
-		var whellieState = animationTarget["whellie"];
-		var state = 0.0f;
-		animationTarget["drive-act-2"].weight = state;
-		animationTarget["drive-act-1"].weight = state;
-		whellieState.weight = state;
+		animationTarget["drive-act-2"].weight = 0f;
+		animationTarget["drive-act-1"].weight = 0f;
+		animationTarget["whellie"].weight = 0f;
 	}
 	
 	void Update () {

@@ -406,7 +406,6 @@ public class MultiplayerManager : SingletonScript<MultiplayerManager> {
 	}
 	
 	public void MotorcycleUpdate (ByteStream packet) {
-		ByteStream stream = packet;
 		float localTime=0;
 		float xpos=0;
 		float zpos=0;
@@ -415,14 +414,14 @@ public class MultiplayerManager : SingletonScript<MultiplayerManager> {
 		int isBraking=0;
 		int isAccelerating=0;
 		float leanRotation=0;
-		stream.Deserialize(ref localTime);
-		stream.Deserialize(ref xpos);
-		stream.Deserialize(ref zpos);
-		stream.Deserialize(ref rot);
-		stream.Deserialize(ref speed);
-		stream.Deserialize(ref isBraking);
-		stream.Deserialize(ref isAccelerating);
-		stream.Deserialize(ref leanRotation);
+		packet.Deserialize(ref localTime);
+		packet.Deserialize(ref xpos);
+		packet.Deserialize(ref zpos);
+		packet.Deserialize(ref rot);
+		packet.Deserialize(ref speed);
+		packet.Deserialize(ref isBraking);
+		packet.Deserialize(ref isAccelerating);
+		packet.Deserialize(ref leanRotation);
 		if (GameManager.i.GameActive && (GameManager.i.Opponent != null) && localTime > lastMotorcycleUpdateTime) {
 			Motorcycle moto = GameManager.i.Opponent;
 			Vector3 pos = moto.transform.position;

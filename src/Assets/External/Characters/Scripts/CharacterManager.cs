@@ -159,9 +159,7 @@ public class CharacterManager : SingletonScript<CharacterManager>
 
     public long ProfileBitMask()
     {
-        long bitmask = selectedCharacterID;
-
-        return bitmask;
+        return selectedCharacterID;
     }
 
     public int GetBodyIndex(int characterID)

@@ -155,8 +155,7 @@ public class Ragdoll : MonoBehaviour
 		{
 			if (force > 15f)
 			{
-				int ratioPos = Random.Range(0, hardHitClips.Length);
-				AudioCrumb.PlayWithPitchAdjustment(hardHitClips[ratioPos]);
+				AudioCrumb.PlayWithPitchAdjustment(hardHitClips[Random.Range(0, hardHitClips.Length)]);
 				secondsSinceLastHitSound = 0f;
 			}
 			else
@@ -169,14 +168,12 @@ public class Ragdoll : MonoBehaviour
 		{
 			if (layer == 10)
 			{
-				int ratioPos2 = Random.Range(0, carHitClips.Length);
-				AudioCrumb.PlayWithPitchAdjustment(carHitClips[ratioPos2]);
+				AudioCrumb.PlayWithPitchAdjustment(carHitClips[Random.Range(0, carHitClips.Length)]);
 				secondsSinceLastHitSound = 0f;
 			}
 			else if (layer == 15 || layer == 13)
 			{
-				int ratioPos3 = Random.Range(0, constructionHitClips.Length);
-				AudioCrumb.PlayWithPitchAdjustment(constructionHitClips[ratioPos3]);
+				AudioCrumb.PlayWithPitchAdjustment(constructionHitClips[Random.Range(0, constructionHitClips.Length)]);
 				secondsSinceLastHitSound = 0f;
 			}
 		}
@@ -199,14 +196,12 @@ public class Ragdoll : MonoBehaviour
 		AudioCrumb.PlayWithPitchAdjustment(RagdollManager.i.boneBreakClip);
 		if (Random.Range(0, 2) == 0)
 		{
-			int ratioPos = Random.Range(0, hardHitClips.Length);
-			AudioCrumb.PlayWithPitchAdjustment(hardHitClips[ratioPos]);
+			AudioCrumb.PlayWithPitchAdjustment(hardHitClips[Random.Range(0, hardHitClips.Length)]);
 			secondsSinceLastHitSound = 0f;
 		}
 		else
 		{
-			int ratioPos2 = Random.Range(0, softHitClips.Length);
-			AudioCrumb.PlayWithPitchAdjustment(softHitClips[ratioPos2]);
+			AudioCrumb.PlayWithPitchAdjustment(softHitClips[Random.Range(0, softHitClips.Length)]);
 			secondsSinceLastHitSound = 0f;
 		}
 		secondsSinceLastBoneBreakSound = 0f;
@@ -217,10 +212,9 @@ public class Ragdoll : MonoBehaviour
 		if (addInitialForce)
 		{
 			body.AddTorque(transform.right * Random.Range(1f, 200f));
-			Rigidbody[] array = randomTorqueRBs;
-			foreach (Rigidbody child in array)
+			foreach (Rigidbody rb in randomTorqueRBs)
 			{
-				child.AddForce(Random.insideUnitSphere * Random.Range(-600f, 600f));
+				rb.AddForce(Random.insideUnitSphere * Random.Range(-600f, 600f));
 			}
 			addInitialForce = false;
 		}

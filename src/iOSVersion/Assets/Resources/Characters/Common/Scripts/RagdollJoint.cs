@@ -76,8 +76,7 @@ public class RagdollJoint : MonoBehaviour
 	
 	void OnCollisionEnter(Collision collision)
 	{
-		GameObject hitObject = collision.gameObject;
-		int layer = hitObject.layer;
+		int layer = collision.gameObject.layer;
 		if (layer == 8 || layer == 10 || layer == 13 || layer == 15)
 		{
 			float hitVelocity = collision.relativeVelocity.magnitude;
