@@ -166,21 +166,21 @@ public class Car : MonoBehaviour
         rigidbody.MovePosition(transform.position + Vector3.forward*speed*Time.deltaTime);
 	}
 	
-	protected void SetVisibility(Transform trans, bool nenabled)
+	protected void SetVisibility(Transform trans, bool enable)
 	{
-		visible = nenabled;
+		visible = enable;
 		
 		if(trans.renderer){
-			trans.renderer.enabled = nenabled;
+			trans.renderer.enabled = enable;
 		}
 		
 		if(trans.rigidbody){
-			trans.rigidbody.detectCollisions = nenabled;
-			trans.rigidbody.isKinematic = !nenabled;
+			trans.rigidbody.detectCollisions = enable;
+			trans.rigidbody.isKinematic = !enable;
 		}
 		
 		foreach(Transform child in trans){
-			SetVisibility(child, nenabled);
+			SetVisibility(child, enable);
 		}
 	}
 

@@ -140,14 +140,12 @@ public class Scoreboard : UIScreen {
 					
 					//highlight most recent best score
 					if(localScore.score != SingletonScript<LocalHighScoreManager>.i.MostRecentScore.score) {
-						Color defaultGray = Color.white;
-						scoreEntries[i].score.renderer.material.color = defaultGray;
-						scoreEntries[i].playerName.renderer.material.color = defaultGray;
+						scoreEntries[i].score.renderer.material.color = Color.white;
+						scoreEntries[i].playerName.renderer.material.color = Color.white;
 						scoreEntries[i].editableText.Editable = false;
 					} else {
-						Color playerGreen = playerColor;
-						scoreEntries[i].score.renderer.material.color = playerGreen;
-						scoreEntries[i].playerName.renderer.material.color = playerGreen;
+						scoreEntries[i].score.renderer.material.color = playerColor;
+						scoreEntries[i].playerName.renderer.material.color = playerColor;
 						scoreEntries[i].editableText.Editable = true;
 					}
 					

@@ -58,14 +58,14 @@ public class AnimatedMotorcycle : SingletonScript<AnimatedMotorcycle> {
 			StopCollisions(childTrans);
 	}
 	
-	public void Taunt(int trickNumI = -1) {
-		string[] list = {"whellie", "drive-act-2", "drive-act-1", "drift"};
-		int trickNum = (trickNumI == -1) ? Random.Range(0, list.Length) : trickNumI;
+	public void Taunt(int trickIndex = -1) {
+		string[] trickNames = {"whellie", "drive-act-2", "drive-act-1", "drift"};
+		int trickNum = (trickIndex == -1) ? Random.Range(0, trickNames.Length) : trickIndex;
 		
-		foreach(string s in list)
+		foreach(string s in trickNames)
 			if (animationTarget.IsPlaying(s)) return;
 		
-		animationTarget.Play(list[trickNum]);
+		animationTarget.Play(trickNames[trickNum]);
 	}
 	
 	public void TauntWithVO() {

@@ -734,9 +734,9 @@ public class GameManager : SingletonScript<GameManager>
             yield break;
         }
 		
-        FloatingText text2 = Instantiate(endGameFloatingTextPrefab, motorcycleCrashed.RiderRagdoll.bipedTransform.transform.position + Vector3.up * .8f, Quaternion.identity) as FloatingText;
-        text2.moveVel = Vector3.up * .5f;
-        text2.Spawn("Estimated Medical Expenses: $" + medicalBill.ToString("n0"));
+        FloatingText expensesText = Instantiate(endGameFloatingTextPrefab, motorcycleCrashed.RiderRagdoll.bipedTransform.transform.position + Vector3.up * .8f, Quaternion.identity) as FloatingText;
+        expensesText.moveVel = Vector3.up * .5f;
+        expensesText.Spawn("Estimated Medical Expenses: $" + medicalBill.ToString("n0"));
 
         medicalBillItemCrumb.Play();
         medicalBillCrumb.Play();

@@ -67,37 +67,37 @@ public class LineHUDManager : MonoBehaviour
 			yield return new WaitForSeconds(0.1f);
 		}
 	}
-	IEnumerator LineHelper(int i, float start, float end, float start2, float end2)
+	IEnumerator LineHelper(int i, float startOpacity, float endOpacity, float startOffset, float endOffset)
 	{
 		float timer = 0;
 		float length = 1.0f;
 		while (timer < length)
 		{
-			lineOpacities[i] = Mathfx.Berp(start, end, timer / length);
-			lineOffsets[i] = Mathfx.Berp(start2, end2, timer / length);
+			lineOpacities[i] = Mathfx.Berp(startOpacity, endOpacity, timer / length);
+			lineOffsets[i] = Mathfx.Berp(startOffset, endOffset, timer / length);
 			timer += Time.deltaTime;
 			yield return null;
 		}
-		lineOpacities[i] = end;
-		lineOffsets[i] = end2;
+		lineOpacities[i] = endOpacity;
+		lineOffsets[i] = endOffset;
 	}
 
 	void OnGUI()
 	{
-		float scaleObject = Screen.height / 320f;
-		GUI.matrix = Matrix4x4x.ScaleAtOrigin(Vector3.zero, Vector3.one * scaleObject);
+		float scale = Screen.height / 320f;
+		GUI.matrix = Matrix4x4x.ScaleAtOrigin(Vector3.zero, Vector3.one * scale);
 
 		if (lineOpacities[0] > 0.001f || lineOpacities[4] > 0.001f)
 		{
 			for (int i = 0; i < 5; i++)
 			{
 				GUI.color = new Color(1, 1, 1, lineOpacities[i]);
-				GUI.matrix = Matrix4x4x.ScaleAtOrigin(Vector3.zero, Vector3.one * scaleObject) * Matrix4x4x.Translate(Vector3.right * lineOffsets[i]);
+				GUI.matrix = Matrix4x4x.ScaleAtOrigin(Vector3.zero, Vector3.one * scale) * Matrix4x4x.Translate(Vector3.right * lineOffsets[i]);
 				GUI.Label(new Rect(-36, 240 - i * 32, 480, 32), scoreLines[i], textStyle);
 			}
 			GUI.color = Color.white;
 		}
 
-		GUI.matrix = Matrix4x4x.ScaleAtOrigin(Vector3.zero, Vector3.one * scaleObject);
+		GUI.matrix = Matrix4x4x.ScaleAtOrigin(Vector3.zero, Vector3.one * scale);
 	}
 }

@@ -47,8 +47,8 @@ public class EndGameScreen : UIScreen
 		}
         
 		
-		Texture2D temp = CharacterManager.i.IconTexture(CharacterManager.i.SelectedCharacterID);
-		if(temp != null) playerIconRenderer.material.mainTexture = temp;
+		Texture2D iconTexture = CharacterManager.i.IconTexture(CharacterManager.i.SelectedCharacterID);
+		if(iconTexture != null) playerIconRenderer.material.mainTexture = iconTexture;
 	}
 	
 	public override void Show()

@@ -248,9 +248,9 @@ public class Motorcycle : MonoBehaviour {
 		}
 	}
 	
-	public void Taunt(int trickNumI = -1) {
+	public void Taunt(int trickIndex = -1) {
 		string[] trickNames = new string[3]{"whellie", "drive-act-2", "drive-act-1"};
-		var trickNum = trickNumI == -1 ? Random.Range(0, trickNames.Length) : trickNumI;
+		var trickNum = trickIndex == -1 ? Random.Range(0, trickNames.Length) : trickIndex;
 		if(doingTrick) { return; }
 		
 		SingletonScript<VOManager>.i.Play(VOManager.Type.CloseCall);
@@ -465,9 +465,9 @@ public class Motorcycle : MonoBehaviour {
 		return alive;
 	}
 
-	public void SetFlames(bool st, bool updateAudio = false) {
+	public void SetFlames(bool on, bool updateAudio = false) {
 		if(updateAudio) {
-			if(st) {
+			if(on) {
 				boosterSource.clip = boostClip;
 				boosterSource.loop = true;
 				boosterSource.Play();
@@ -478,7 +478,7 @@ public class Motorcycle : MonoBehaviour {
 			}
 		}
 		foreach(var emitter in flameEmitters) {
-			emitter.emit = st;
+			emitter.emit = on;
 		}
 	}
 	
@@ -534,14 +534,14 @@ public class Motorcycle : MonoBehaviour {
 			
 			string crashMessage = SingletonScript<MultiplayerManager>.i.Alias() + " crashed";
 			if(collisionLayer == 10 || collisionLayer == 22) {
-				var ccc = new string[] {"crashed into a vehicle", "didn't see that vehicle", "smashed into a vehicle"};
-				crashMessage = SingletonScript<MultiplayerManager>.i.Alias() + " " + ccc[Random.Range(0, ccc.Length)];
+				var phrases = new string[] {"crashed into a vehicle", "didn't see that vehicle", "smashed into a vehicle"};
+				crashMessage = SingletonScript<MultiplayerManager>.i.Alias() + " " + phrases[Random.Range(0, phrases.Length)];
 			} else if(collisionLayer == 13) {
-				var ccc = new string[] {"smacked into a metal railing", "ate some metal", "rode too close to the edge"};
-				crashMessage = SingletonScript<MultiplayerManager>.i.Alias() + " " + ccc[Random.Range(0, ccc.Length)];
+				var phrases = new string[] {"smacked into a metal railing", "ate some metal", "rode too close to the edge"};
+				crashMessage = SingletonScript<MultiplayerManager>.i.Alias() + " " + phrases[Random.Range(0, phrases.Length)];
 			} else if(collisionLayer == 15) {
-				var ccc = new string[] {"doesn't respect construction equipment", "nailed into some hazards"};
-				crashMessage = SingletonScript<MultiplayerManager>.i.Alias() + " " + ccc[Random.Range(0, ccc.Length)];
+				var phrases = new string[] {"doesn't respect construction equipment", "nailed into some hazards"};
+				crashMessage = SingletonScript<MultiplayerManager>.i.Alias() + " " + phrases[Random.Range(0, phrases.Length)];
 			}
 			
 			var stream = new ByteStream();

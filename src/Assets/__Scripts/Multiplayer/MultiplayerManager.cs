@@ -454,8 +454,8 @@ public class MultiplayerManager : SingletonScript<MultiplayerManager> {
 	
 	public void PreSpawnObjects (ByteStream packet) {
 		List<int> cars = new List<int>();
-		List<int> haz = new List<int>();
-		List<int> road = new List<int>();
+		List<int> hazards = new List<int>();
+		List<int> roadBlocks = new List<int>();
 		for (int i=0; i<HighwayManager.i.CarPoolCount; i++) {
 			int car=0;
 			packet.Deserialize(ref car);
@@ -466,16 +466,16 @@ public class MultiplayerManager : SingletonScript<MultiplayerManager> {
 			int hazard=0;
 			packet.Deserialize(ref hazard);
 			Debug.Log(hazard);
-			haz.Add(hazard);
+			hazards.Add(hazard);
 		}
 		for (int i=0; i<HighwayManager.i.RoadBlockPoolCount; i++) {
-			int rb=0;
-			packet.Deserialize(ref rb);
-			Debug.Log(rb);
-			road.Add(rb);
+			int roadBlock=0;
+			packet.Deserialize(ref roadBlock);
+			Debug.Log(roadBlock);
+			roadBlocks.Add(roadBlock);
 		}
 		Debug.Log("got message to prespawn objects");
-		HighwayManager.i.PreSpawnObjects(cars,haz,road);
+		HighwayManager.i.PreSpawnObjects(cars,hazards,roadBlocks);
 	}
 
 	public void IncreaseSpeed (ByteStream packet) {
@@ -487,19 +487,19 @@ public class MultiplayerManager : SingletonScript<MultiplayerManager> {
 	public void SpawnObject (ByteStream packet) {
 		int type = 0;
 		int index = 0;
-		int lateralDirection = 0;
-		float localTime=0;
-		float startSpeed=0;
-		float endSpeed=0;
-		float endDistance=0;
+		int laneNumber = 0;
+		float laneOffset=0;
+		float secondsUntilSignal=0;
+		float secondsUntilLaneChange=0;
+		float time=0;
 		packet.Deserialize(ref type);
 		packet.Deserialize(ref index);
-		packet.Deserialize(ref lateralDirection);
-		packet.Deserialize(ref localTime);
-		packet.Deserialize(ref startSpeed);
-		packet.Deserialize(ref endSpeed);
-		packet.Deserialize(ref endDistance);
-		HighwayManager.i.SpawnObjectAtTime(type,index,lateralDirection,localTime,startSpeed,endSpeed,endDistance,true);
+		packet.Deserialize(ref laneNumber);
+		packet.Deserialize(ref laneOffset);
+		packet.Deserialize(ref secondsUntilSignal);
+		packet.Deserialize(ref secondsUntilLaneChange);
+		packet.Deserialize(ref time);
+		HighwayManager.i.SpawnObjectAtTime(type,index,laneNumber,laneOffset,secondsUntilSignal,secondsUntilLaneChange,time,true);
 	}
 
 	public void Score (ByteStream packet) {

@@ -111,26 +111,26 @@ public class NetworkTime : SingletonScript<NetworkTime> {
 	}
 	
 	public void recieveTimeRequest (ByteStream packet) {
-		int times=0;
+		int iteration=0;
 		float time=0;
-		packet.Deserialize(ref times);
+		packet.Deserialize(ref iteration);
 		packet.Deserialize(ref time);
 		if (MultiplayerManager.i.isServer) {
 			recievedTimesCount++;
 			ByteStream stream = new ByteStream();
 			stream.Serialize((int)PacketType.TIME_REQUEST);
-			stream.Serialize(times);
+			stream.Serialize(iteration);
 			stream.Serialize(NetworkTime.Time());
 			GameCenterMultiplayerBinding.sendRawMessageToAllPeers("MultiplayerManager","ReceivePacket",stream.Bytes,true);
 		} else { //the server's already got the time
-			if (recievedTimes == null || sentTimes == null || pings == null || times < 0 || times >= recievedTimes.Length || times >= sentTimes.Length || times >= pings.Length) {
+			if (recievedTimes == null || sentTimes == null || pings == null || iteration < 0 || iteration >= recievedTimes.Length || iteration >= sentTimes.Length || iteration >= pings.Length) {
 				return;
 			}
 			waitingOnTimeRequest = false;
 			recievedLastIteration = UnityEngine.Time.realtimeSinceStartup;
 			recievedTimesCount++;
-			recievedTimes[times]=time;
-			pings[times]=NetworkTime.Time() - sentTimes[times];
+			recievedTimes[iteration]=time;
+			pings[iteration]=NetworkTime.Time() - sentTimes[iteration];
 		}
 	}
 	

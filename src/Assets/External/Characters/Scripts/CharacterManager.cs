@@ -76,27 +76,27 @@ public class CharacterManager : SingletonScript<CharacterManager>
 
     Character[] GetUnlockedCharacters()
     {
-        int[] unlockedDaysSurvivedIDs = PlayerPrefsx.GetIntArray("UnlockedCharacters");
+        int[] unlockedIDs = PlayerPrefsx.GetIntArray("UnlockedCharacters");
 
-        List<Character> chracters = new List<Character>();
+        List<Character> unlocked = new List<Character>();
 
         foreach (int characterID in defaultCharacters)
         {
             Character c = CharacterFromID(characterID);
 
             if (c != null)
-                chracters.Add(c);
+                unlocked.Add(c);
         }
 
-        foreach (int id in unlockedDaysSurvivedIDs)
+        foreach (int id in unlockedIDs)
         {
             Character c = CharacterFromID(id);
 
-            if (c != null && !chracters.Contains(CharacterFromID(id)))
-                chracters.Add(c);
+            if (c != null && !unlocked.Contains(CharacterFromID(id)))
+                unlocked.Add(c);
         }
 
-        return chracters.ToArray();
+        return unlocked.ToArray();
     }
 
     public bool SetCharacter(int id)
@@ -319,9 +319,9 @@ public class CharacterManager : SingletonScript<CharacterManager>
 
     public void UnlockCharacter(int id)
     {
-        int[] unlockedDaysSurvivedIDs = PlayerPrefsx.GetIntArray("UnlockedCharacters");
+        int[] unlockedIDs = PlayerPrefsx.GetIntArray("UnlockedCharacters");
 
-        List<int> unlocked = new List<int>(unlockedDaysSurvivedIDs);
+        List<int> unlocked = new List<int>(unlockedIDs);
 
         if (!unlocked.Contains(id))
         {

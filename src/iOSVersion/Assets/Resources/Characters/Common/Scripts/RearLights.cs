@@ -26,21 +26,21 @@ public class RearLights : MonoBehaviour
 	
 	public void DoubleSize()
 	{
-		int ratioPos = 0;
+		int index = 0;
 		foreach (Transform light in transform)
 		{
-			light.localScale = 2f * rearLightStartScale[ratioPos];
-			ratioPos++;
+			light.localScale = 2f * rearLightStartScale[index];
+			index++;
 		}
 	}
 	
 	public void OriginalSize()
 	{
-		int ratioPos = 0;
+		int index = 0;
 		foreach (Transform light in transform)
 		{
-			light.localScale = rearLightStartScale[ratioPos];
-			ratioPos++;
+			light.localScale = rearLightStartScale[index];
+			index++;
 		}
 	}
 }
