@@ -269,7 +269,7 @@ public class GameManager : SingletonScript<GameManager>
 			shouldShowBackButton = true;
     }
 
-    System.Collections.IEnumerator NewGameHelper()
+    IEnumerator NewGameHelper()
     {
         Debugx.DevelopmentLog("ng10");
 		
@@ -464,7 +464,7 @@ public class GameManager : SingletonScript<GameManager>
 		}
 		else // ORIENTATION
 		{
-            float sensitivity = DeviceManager.i.IsiPad() == true ? 1.65f : 1.1f;
+            float sensitivity = DeviceManager.i.IsiPad() ? 1.65f : 1.1f;
 			turnValue = Mathf.Lerp(turnValue, Input.acceleration.y*sensitivity, 0.75f);
 			player.Turn(-turnValue);
 		}
